@@ -1,4 +1,3 @@
-using Spine.Unity;
 using System;
 using System.Collections.Generic;
 using System.Security;
@@ -240,9 +239,9 @@ namespace IXRALIX
                 if (gameData.AllBuildingLvList[1][i] > 0)
                 {
 
-                    // The security row is looked up in the ticket-gate config table, using row 1
+                    // The security row is looked up in the security config table, using row 1
                     // of the level list.
-                    anJianCount += 60f / BinDataReader.GetJianPiaoConfigData(GetStringId(1, i)).PassTime;
+                    anJianCount += 60f / BinDataReader.GetAnJianConfigData(GetStringId(1, i)).PassTime;
                 }
 
 

@@ -1,10 +1,8 @@
 using DG.Tweening;
-using proEscapeMasters;
 using System;
 using System.Collections.Generic;
 using IXRALIX;
 using UnityEngine;
-using static UIManager;
 
 namespace IXRALIX
 {

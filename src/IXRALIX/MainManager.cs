@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 using System;
-using UnityEngine.Android;
 using System.Collections.Generic;
 
 namespace IXRALIX {

@@ -5,7 +5,6 @@ using LitJson;
 using System;
 using LightGameSDK.Service;
 using System.Collections.Generic;
-using Assets.Scripts.Common;
 
 namespace IXRALIX {
     public class MainMono : MonoBehaviour {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Spine.Unity;
 using UnityEngine;
 
 namespace IXRALIX

@@ -235,7 +235,7 @@ namespace IXRALIX
             CaH . AnimSetToPos2 ( pos ) ;
         }
 
-        public void SetFieldOfView ( float view , float time )
+        public void SetFieldOfView ( float view , float time = 0.5f )
         {
             CaH . SetFieldOfView ( view , time ) ;
         }

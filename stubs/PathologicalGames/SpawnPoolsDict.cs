@@ -1,0 +1,155 @@
+// Stand-in for PoolManager's pool registry (PathologicalGames.SpawnPoolsDict), the type of
+// PoolManager.Pools: the live SpawnPools by name. A SpawnPool registers itself in its Awake (under
+// its poolName, or its GameObject's name) and leaves in its OnDestroy; Create(name) makes a new
+// GameObject named `name` carrying a SpawnPool. Looking up a pool that is missing or destroyed
+// throws KeyNotFoundException from the indexer, and answers false from ContainsKey/TryGetValue.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace PathologicalGames
+{
+    public class SpawnPoolsDict
+    {
+        private readonly Dictionary<string, SpawnPool> _pools = new Dictionary<string, SpawnPool>();
+
+        public SpawnPool this[string poolName]
+        {
+            get
+            {
+                SpawnPool pool;
+                if (!TryGetValue(poolName, out pool))
+                {
+                    throw new KeyNotFoundException("PoolManager: no SpawnPool named '" + poolName + "'. Create it first (PoolManager.Pools.Create).");
+                }
+                return pool;
+            }
+        }
+
+        /// <summary>The number of live pools.</summary>
+        public int Count
+        {
+            get
+            {
+                DropDestroyed();
+                return _pools.Count;
+            }
+        }
+
+        /// <summary>The names of the live pools.</summary>
+        public ICollection<string> Keys
+        {
+            get
+            {
+                DropDestroyed();
+                return new List<string>(_pools.Keys);
+            }
+        }
+
+        public bool ContainsKey(string poolName)
+        {
+            SpawnPool pool;
+            return TryGetValue(poolName, out pool);
+        }
+
+        public bool TryGetValue(string poolName, out SpawnPool pool)
+        {
+            pool = null;
+            if (poolName == null)
+            {
+                return false;
+            }
+            SpawnPool found;
+            if (!_pools.TryGetValue(poolName, out found))
+            {
+                return false;
+            }
+            if (found == null)
+            {
+                // Its GameObject was destroyed without OnDestroy reaching us.
+                _pools.Remove(poolName);
+                return false;
+            }
+            pool = found;
+            return true;
+        }
+
+        /// <summary>
+        ///     Makes a new GameObject named poolName with a SpawnPool and registers it. If a live
+        ///     pool already has that name, logs an error and returns that pool.
+        /// </summary>
+        public SpawnPool Create(string poolName)
+        {
+            SpawnPool existing;
+            if (TryGetValue(poolName, out existing))
+            {
+                Debug.LogError("PoolManager: a SpawnPool named '" + poolName + "' already exists");
+                return existing;
+            }
+            GameObject owner = new GameObject(poolName);
+            SpawnPool pool = owner.AddComponent<SpawnPool>();
+            pool.poolName = poolName;
+            Add(pool);
+            return pool;
+        }
+
+        /// <summary>Destroys the named pool's GameObject (its instances go with it). False if missing.</summary>
+        public bool Destroy(string poolName)
+        {
+            SpawnPool pool;
+            if (!TryGetValue(poolName, out pool))
+            {
+                return false;
+            }
+            _pools.Remove(poolName);
+            Object.Destroy(pool.gameObject);
+            return true;
+        }
+
+        /// <summary>Destroys every pool.</summary>
+        public void DestroyAll()
+        {
+            foreach (string poolName in new List<string>(_pools.Keys))
+            {
+                Destroy(poolName);
+            }
+        }
+
+        internal void Add(SpawnPool pool)
+        {
+            SpawnPool existing;
+            if (_pools.TryGetValue(pool.poolName, out existing))
+            {
+                if (ReferenceEquals(existing, pool))
+                {
+                    return;
+                }
+                if (existing != null)
+                {
+                    Debug.LogError("PoolManager: a SpawnPool named '" + pool.poolName + "' already exists; the new one is not registered");
+                    return;
+                }
+            }
+            _pools[pool.poolName] = pool;
+        }
+
+        internal void Remove(SpawnPool pool)
+        {
+            SpawnPool existing;
+            if (pool.poolName != null && _pools.TryGetValue(pool.poolName, out existing) && ReferenceEquals(existing, pool))
+            {
+                _pools.Remove(pool.poolName);
+            }
+        }
+
+        private void DropDestroyed()
+        {
+            foreach (KeyValuePair<string, SpawnPool> pair in new List<KeyValuePair<string, SpawnPool>>(_pools))
+            {
+                if (pair.Value == null)
+                {
+                    _pools.Remove(pair.Key);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,375 @@
+// Stand-in for UnityEngine's services: Time, Debug, Application, PlayerPrefs (kept in a file),
+// Input (fed by the host), Screen, SystemInfo, Resources (files under the build's Resources folder)
+// and the inspector attributes. Settings come from environment variables:
+//   UNITY_PERSISTENT_PATH  persistent data folder (default: ./PersistentData under the working folder)
+//   UNITY_STREAMING_PATH   streaming assets folder (default: StreamingAssets beside the game dll)
+//   UNITY_RESOURCES_PATH   Resources folder (default: Resources beside the game dll)
+//   UNITY_SCREEN           screen size "WxH" (default 720x1280)
+//   UNITY_QUIET            1: Debug.Log writes nothing to the console (messages still go to listeners)
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float realtimeSinceStartup { get; internal set; }
+        public static float fixedTime { get; internal set; }
+        public static float fixedDeltaTime = 0.02f;
+        public static float maximumDeltaTime = 1f / 3f;
+        public static float timeScale = 1;
+        public static int frameCount { get; internal set; }
+        public static float timeSinceLevelLoad { get { return time; } }
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            realtimeSinceStartup += dt;
+            deltaTime = Math.Min(dt, maximumDeltaTime) * timeScale;
+            time += deltaTime;
+        }
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild { get { return true; } }
+        public static void Log(object message) { Write(message, LogType.Log); }
+        public static void Log(object message, Object context) { Write(message, LogType.Log); }
+        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
+        public static void LogWarning(object message) { Write(message, LogType.Warning); }
+        public static void LogError(object message) { Write(message, LogType.Error); }
+        public static void LogError(object message, Object context) { Write(message, LogType.Error); }
+        public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Error); }
+        public static void LogException(Exception ex) { Write(ex.ToString(), LogType.Exception); }
+
+        static void Write(object message, LogType type)
+        {
+            string text = message == null ? "Null" : message.ToString();
+            if (Environment.GetEnvironmentVariable("UNITY_QUIET") != "1")
+            {
+                Console.WriteLine((type == LogType.Log ? "" : "[" + type + "] ") + text);
+            }
+            Application.RaiseLog(text, type == LogType.Exception ? text : "", type);
+        }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        public static int targetFrameRate = -1;
+        public static bool runInBackground;
+        public static readonly List<string> OpenedUrls = new List<string>();
+
+        internal static string Setting(string name, string fallback)
+        {
+            string v = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(v) ? fallback : v;
+        }
+
+        static string GameDir
+        {
+            get
+            {
+                string dir = AppContext.BaseDirectory;
+                return dir;
+            }
+        }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string p = Setting("UNITY_PERSISTENT_PATH", Path.Combine(Directory.GetCurrentDirectory(), "PersistentData"));
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+        public static string streamingAssetsPath { get { return Setting("UNITY_STREAMING_PATH", Path.Combine(GameDir, "StreamingAssets")); } }
+        public static string dataPath { get { return GameDir; } }
+        internal static string resourcesPath { get { return Setting("UNITY_RESOURCES_PATH", Path.Combine(GameDir, "Resources")); } }
+        /// <summary>The game's target.</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static bool isMobilePlatform { get { return true; } }
+        public static string version { get { return "1.0"; } }
+        public static string identifier { get { return "com.station.game"; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+
+        internal static void RaiseLog(string text, string stack, LogType type) { logMessageReceived?.Invoke(text, stack, type); }
+
+        public static void Quit()
+        {
+            if (Engine.QuitRequested)
+            {
+                return;
+            }
+            Engine.QuitRequested = true;
+            foreach (Component c in Engine.AllComponents(true))
+            {
+                Engine.Send(c, "OnApplicationQuit", null);
+            }
+            Debug.Log("Application.Quit");
+        }
+
+        public static void OpenURL(string url)
+        {
+            OpenedUrls.Add(url);
+            Debug.Log("Application.OpenURL " + url);
+        }
+    }
+
+    /// <summary>Key and value pairs kept in PlayerPrefs.txt in the persistent folder (a line a key).</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, string> s_values;
+        static string s_file;
+
+        static Dictionary<string, string> Values
+        {
+            get
+            {
+                string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+                if (s_values == null || s_file != file)
+                {
+                    s_file = file;
+                    s_values = new Dictionary<string, string>();
+                    if (File.Exists(file))
+                    {
+                        foreach (string line in File.ReadAllLines(file))
+                        {
+                            int i = line.IndexOf('=');
+                            if (i > 0) s_values[Uri.UnescapeDataString(line.Substring(0, i))] = Uri.UnescapeDataString(line.Substring(i + 1));
+                        }
+                    }
+                }
+                return s_values;
+            }
+        }
+
+        static void Set(string key, string value)
+        {
+            Values[key] = value;
+            Save();
+        }
+
+        public static void Save()
+        {
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, string> kv in Values)
+            {
+                lines.Add(Uri.EscapeDataString(kv.Key) + "=" + Uri.EscapeDataString(kv.Value));
+            }
+            File.WriteAllLines(s_file, lines);
+        }
+
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
+        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static int GetInt(string key, int def = 0)
+        {
+            string v;
+            int r;
+            return Values.TryGetValue(key, out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : def;
+        }
+        public static float GetFloat(string key, float def = 0)
+        {
+            string v;
+            float r;
+            return Values.TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : def;
+        }
+        public static string GetString(string key, string def = "")
+        {
+            string v;
+            return Values.TryGetValue(key, out v) ? v : def;
+        }
+    }
+
+    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    /// <summary>Input state for the current frame, set by the host before Engine.Step.</summary>
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
+        static Touch[] s_touches = new Touch[0];
+        public static Vector3 mousePosition { get; set; }
+        public static bool multiTouchEnabled = true;
+
+        public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
+        public static int touchCount { get { return s_touches.Length; } }
+        public static Touch GetTouch(int index) { return s_touches[index]; }
+        public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
+        public static bool GetMouseButton(int b) { return s_held.Contains(KeyCode.Mouse0 + b); }
+        public static bool GetMouseButtonDown(int b) { return s_down.Contains(KeyCode.Mouse0 + b); }
+        public static bool GetMouseButtonUp(int b) { return s_up.Contains(KeyCode.Mouse0 + b); }
+
+        /// <summary>Host: the touches of the next frame.</summary>
+        public static void SetTouches(params Touch[] touches) { s_touches = touches ?? new Touch[0]; }
+        /// <summary>Host: press (true) or release (false) a key from the next frame on.</summary>
+        public static void SetKey(KeyCode key, bool pressed)
+        {
+            if (pressed && s_held.Add(key)) s_down.Add(key);
+            if (!pressed && s_held.Remove(key)) s_up.Add(key);
+        }
+        /// <summary>Host: forget this frame's key edges.</summary>
+        public static void EndFrame()
+        {
+            s_down.Clear();
+            s_up.Clear();
+        }
+    }
+
+    public static class Screen
+    {
+        static int Part(int i)
+        {
+            string[] wh = Application.Setting("UNITY_SCREEN", "720x1280").Split('x');
+            return int.Parse(wh[i], CultureInfo.InvariantCulture);
+        }
+        public static int width { get { return Part(0); } }
+        public static int height { get { return Part(1); } }
+        public static float dpi { get { return 320; } }
+        public static int sleepTimeout;
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier { get { return Environment.MachineName.ToLowerInvariant(); } }
+        public static string deviceModel { get { return "stand-in"; } }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
+    public class TextAsset : Object
+    {
+        byte[] m_bytes;
+        public TextAsset(string text) { m_bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+        internal TextAsset(byte[] bytes) { m_bytes = bytes; }
+        public string text { get { return System.Text.Encoding.UTF8.GetString(m_bytes); } }
+        public byte[] bytes { get { return m_bytes; } }
+    }
+
+    /// <summary>
+    /// Assets from files under the Resources folder by path without extension: GameObject from
+    /// .prefab.txt (PrefabReader's format), TextAsset from .bytes/.txt/.json, Texture2D or Sprite from
+    /// .png, AudioClip from .wav. Loaded assets are cached, as Unity keeps them.
+    /// </summary>
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static Object Load(string path, Type type)
+        {
+            return LoadFrom(Application.resourcesPath, path, type, s_cache);
+        }
+
+        internal static Object LoadFrom(string root, string path, Type type, Dictionary<string, Object> cache)
+        {
+            string key = root + "|" + path + "|" + type.Name;
+            Object found;
+            if (cache.TryGetValue(key, out found) && found != null)
+            {
+                return found;
+            }
+            string basePath = Path.Combine(root, path);
+            found = null;
+            if ((type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)) && File.Exists(basePath + ".prefab.txt"))
+            {
+                GameObject go = PrefabReader.ReadPrefab(basePath + ".prefab.txt");
+                found = type == typeof(GameObject) || type == typeof(Object) ? (Object)go : go.GetComponent(type);
+            }
+            else if (type == typeof(AudioClip) || (type == typeof(Object) && File.Exists(basePath + ".wav")))
+            {
+                if (File.Exists(basePath + ".wav")) found = AudioClip.FromWav(Path.GetFileName(path), File.ReadAllBytes(basePath + ".wav"));
+            }
+            else if (typeof(Texture).IsAssignableFrom(type) || type == typeof(Sprite) || (type == typeof(Object) && File.Exists(basePath + ".png")))
+            {
+                if (File.Exists(basePath + ".png"))
+                {
+                    Texture2D tex = new Texture2D(2, 2);
+                    tex.LoadImage(File.ReadAllBytes(basePath + ".png"));
+                    tex.name = Path.GetFileName(path);
+                    found = type == typeof(Sprite) ? (Object)Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
+                    found.name = tex.name;
+                }
+            }
+            else if (type == typeof(TextAsset) || type == typeof(Object))
+            {
+                foreach (string ext in new[] { ".bytes", ".txt", ".json" })
+                {
+                    if (File.Exists(basePath + ext))
+                    {
+                        found = new TextAsset(File.ReadAllBytes(basePath + ext)) { name = Path.GetFileName(path) };
+                        break;
+                    }
+                }
+            }
+            if (found != null)
+            {
+                cache[key] = found;
+            }
+            return found;
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        internal Type m_Type;
+        public RequireComponent(Type type) { m_Type = type; }
+    }
+}

@@ -1,0 +1,349 @@
+// Stand-in for UnityEngine's textures and asset bundles. Texture2D keeps RGBA pixels and reads and
+// writes real PNG files (8-bit grey, RGB, RGBA and palette; all five row filters). RenderTexture is
+// blank: there is no renderer, so ReadPixels reads transparent black. An AssetBundle is a zip file
+// whose entries are laid out as the Resources folder is (Num/0.png, Panel/X.prefab.txt, ...);
+// assets are loaded by name without extension, as Resources.Load does.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public FilterMode filterMode;
+        public TextureWrapMode wrapMode;
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        Color32[] m_pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            Resize(width, height);
+        }
+
+        void Resize(int w, int h)
+        {
+            base.width = w;
+            base.height = h;
+            m_pixels = new Color32[w * h];
+        }
+
+        public Color GetPixel(int x, int y) { return m_pixels[y * width + x]; }
+        public void SetPixel(int x, int y, Color c) { m_pixels[y * width + x] = c; }
+        public Color32[] GetPixels32() { return (Color32[])m_pixels.Clone(); }
+        public void Apply() { }
+
+        /// <summary>Reads the active RenderTexture: blank, as nothing is rendered.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height && y + destY < height; y++)
+            {
+                for (int x = 0; x < (int)source.width && x + destX < width; x++)
+                {
+                    m_pixels[(y + destY) * width + x + destX] = new Color32(0, 0, 0, 0);
+                }
+            }
+        }
+
+        public bool LoadImage(byte[] data)
+        {
+            int w, h;
+            Color32[] px = Png.Decode(data, out w, out h);
+            if (px == null)
+            {
+                return false;
+            }
+            Resize(w, h);
+            m_pixels = px;
+            return true;
+        }
+
+        public byte[] EncodeToPNG() { return Png.Encode(m_pixels, width, height); }
+        public byte[] EncodeToJPG() { return EncodeToPNG(); }
+    }
+
+    public sealed class RenderTexture : Texture
+    {
+        public static RenderTexture active;
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture.name };
+        }
+    }
+
+    public sealed class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public sealed class Material : Object
+    {
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public Shader shader;
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        public AssetBundle assetBundle { get; internal set; }
+    }
+
+    public class AssetBundleRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    public sealed class AssetBundle : Object
+    {
+        static readonly List<AssetBundle> s_loaded = new List<AssetBundle>();
+        string m_dir;
+        readonly Dictionary<string, Object> m_cache = new Dictionary<string, Object>();
+
+        /// <summary>Unpacks the zip into a folder of its own and serves its entries as assets.</summary>
+        static AssetBundle Open(byte[] zip, string name)
+        {
+            try
+            {
+                string dir = Path.Combine(Path.GetTempPath(), "assetbundles", Guid.NewGuid().ToString("N"));
+                using (ZipArchive archive = new ZipArchive(new MemoryStream(zip)))
+                {
+                    archive.ExtractToDirectory(dir);
+                }
+                AssetBundle b = new AssetBundle { m_dir = dir, name = name };
+                s_loaded.Add(b);
+                return b;
+            }
+            catch (InvalidDataException)
+            {
+                Debug.LogError("Unable to read header from archive file: " + name);
+                return null;
+            }
+        }
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (!File.Exists(path))
+            {
+                Debug.LogError("Unable to open archive file: " + path);
+                return null;
+            }
+            return Open(File.ReadAllBytes(path), Path.GetFileName(path));
+        }
+
+        public static AssetBundle LoadFromMemory(byte[] data) { return data == null ? null : Open(data, "memory"); }
+
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+        {
+            AssetBundleCreateRequest req = new AssetBundleCreateRequest();
+            req.assetBundle = LoadFromFile(path);
+            return req;
+        }
+
+        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+        public Object LoadAsset(string name, Type type) { return Resources.LoadFrom(m_dir, name, type, m_cache); }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
+        {
+            return new AssetBundleRequest { asset = LoadAsset(name, typeof(T)) };
+        }
+        public string[] GetAllAssetNames()
+        {
+            List<string> names = new List<string>();
+            foreach (string f in Directory.GetFiles(m_dir, "*", SearchOption.AllDirectories))
+            {
+                names.Add(Path.GetRelativePath(m_dir, f).Replace('\\', '/'));
+            }
+            return names.ToArray();
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            s_loaded.Remove(this);
+            m_cache.Clear();
+            m_destroyed = true;
+        }
+
+        public static void UnloadAllAssetBundles(bool unloadAllObjects)
+        {
+            foreach (AssetBundle b in s_loaded.ToArray()) b.Unload(unloadAllObjects);
+        }
+    }
+
+    /// <summary>PNG reading and writing (zlib through System.IO.Compression).</summary>
+    internal static class Png
+    {
+        static readonly byte[] Signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
+
+        public static byte[] Encode(Color32[] px, int w, int h)
+        {
+            MemoryStream raw = new MemoryStream();
+            for (int y = h - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                for (int x = 0; x < w; x++)
+                {
+                    Color32 c = px[y * w + x];
+                    raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a);
+                }
+            }
+            MemoryStream z = new MemoryStream();
+            using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true))
+            {
+                raw.Position = 0;
+                raw.CopyTo(zs);
+            }
+            MemoryStream o = new MemoryStream();
+            o.Write(Signature, 0, 8);
+            byte[] ihdr = new byte[13];
+            BigEndian(ihdr, 0, w);
+            BigEndian(ihdr, 4, h);
+            ihdr[8] = 8;
+            ihdr[9] = 6;
+            Chunk(o, "IHDR", ihdr);
+            Chunk(o, "IDAT", z.ToArray());
+            Chunk(o, "IEND", new byte[0]);
+            return o.ToArray();
+        }
+
+        public static Color32[] Decode(byte[] data, out int w, out int h)
+        {
+            w = h = 0;
+            if (data == null || data.Length < 8 || data[0] != 137 || data[1] != 80)
+            {
+                return null;
+            }
+            int depth = 8, type = 6;
+            byte[] palette = null, trns = null;
+            MemoryStream idat = new MemoryStream();
+            for (int i = 8; i + 8 <= data.Length;)
+            {
+                int len = ReadBig(data, i);
+                string id = System.Text.Encoding.ASCII.GetString(data, i + 4, 4);
+                int at = i + 8;
+                if (id == "IHDR")
+                {
+                    w = ReadBig(data, at);
+                    h = ReadBig(data, at + 4);
+                    depth = data[at + 8];
+                    type = data[at + 9];
+                }
+                else if (id == "PLTE") palette = Slice(data, at, len);
+                else if (id == "tRNS") trns = Slice(data, at, len);
+                else if (id == "IDAT") idat.Write(data, at, len);
+                else if (id == "IEND") break;
+                i = at + len + 4;
+            }
+            if (depth != 8)
+            {
+                return null;
+            }
+            int channels = type == 0 ? 1 : type == 2 ? 3 : type == 3 ? 1 : type == 4 ? 2 : 4;
+            int stride = w * channels;
+            MemoryStream raw = new MemoryStream();
+            idat.Position = 0;
+            using (ZLibStream zs = new ZLibStream(idat, CompressionMode.Decompress))
+            {
+                zs.CopyTo(raw);
+            }
+            byte[] r = raw.ToArray();
+            byte[] prev = new byte[stride], cur = new byte[stride];
+            Color32[] px = new Color32[w * h];
+            for (int y = 0; y < h; y++)
+            {
+                int f = r[y * (stride + 1)];
+                Array.Copy(r, y * (stride + 1) + 1, cur, 0, stride);
+                for (int x = 0; x < stride; x++)
+                {
+                    int a = x >= channels ? cur[x - channels] : 0, b = prev[x], c = x >= channels ? prev[x - channels] : 0;
+                    int add = f == 1 ? a : f == 2 ? b : f == 3 ? (a + b) / 2 : f == 4 ? Paeth(a, b, c) : 0;
+                    cur[x] = (byte)(cur[x] + add);
+                }
+                for (int x = 0; x < w; x++)
+                {
+                    int o = x * channels;
+                    Color32 col;
+                    if (type == 0) col = new Color32(cur[o], cur[o], cur[o], 255);
+                    else if (type == 4) col = new Color32(cur[o], cur[o], cur[o], cur[o + 1]);
+                    else if (type == 2) col = new Color32(cur[o], cur[o + 1], cur[o + 2], 255);
+                    else if (type == 3) col = new Color32(palette[cur[o] * 3], palette[cur[o] * 3 + 1], palette[cur[o] * 3 + 2], trns != null && cur[o] < trns.Length ? trns[cur[o]] : (byte)255);
+                    else col = new Color32(cur[o], cur[o + 1], cur[o + 2], cur[o + 3]);
+                    px[(h - 1 - y) * w + x] = col;
+                }
+                byte[] t = prev;
+                prev = cur;
+                cur = t;
+            }
+            return px;
+        }
+
+        static int Paeth(int a, int b, int c)
+        {
+            int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
+            return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
+        }
+
+        static byte[] Slice(byte[] d, int at, int len)
+        {
+            byte[] s = new byte[len];
+            Array.Copy(d, at, s, 0, len);
+            return s;
+        }
+
+        static int ReadBig(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
+
+        static void BigEndian(byte[] d, int i, int v)
+        {
+            d[i] = (byte)(v >> 24); d[i + 1] = (byte)(v >> 16); d[i + 2] = (byte)(v >> 8); d[i + 3] = (byte)v;
+        }
+
+        static void Chunk(Stream o, string id, byte[] body)
+        {
+            byte[] head = new byte[8];
+            BigEndian(head, 0, body.Length);
+            System.Text.Encoding.ASCII.GetBytes(id, 0, 4, head, 4);
+            o.Write(head, 0, 8);
+            o.Write(body, 0, body.Length);
+            uint crc = Crc(head, 4, 4, 0xffffffff);
+            crc = Crc(body, 0, body.Length, crc) ^ 0xffffffff;
+            byte[] c = new byte[4];
+            BigEndian(c, 0, (int)crc);
+            o.Write(c, 0, 4);
+        }
+
+        static uint Crc(byte[] d, int at, int len, uint crc)
+        {
+            for (int i = at; i < at + len; i++)
+            {
+                crc ^= d[i];
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xedb88320 ^ (crc >> 1) : crc >> 1;
+            }
+            return crc;
+        }
+    }
+}

@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using DataBase;
+using IXRALIX;
+using tabtoy;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The six config tables in src/Resources/TabtoyDataBaseBin, read as the game reads them.
+	/// </summary>
+	public class ConfigTablesTests
+	{
+		public static TheoryData<string> Tables = new TheoryData<string>
+		{
+			"JianPiao", "AnJian", "Railway", "Rocket", "WorkerJianPiao", "WorkerAnJian",
+		};
+
+		class CaptureTarget : LogTarget
+		{
+			public List<(LogLevel level, string msg)> Lines = new List<(LogLevel, string)>();
+
+			public override void WriteLog(LogLevel level, string msg)
+			{
+				Lines.Add((level, msg));
+			}
+		}
+
+		[Fact]
+		public void OneRowOfEachTableReadsBackAsWritten()
+		{
+			JianPiaoConfigDefine jp = BinDataReader.GetJianPiaoConfigData("2_5");
+			Assert.Equal(("2_5", "快速通道", 1, 2.68f, 73L, 1634L, 53800L), (jp.SringID, jp.Name, jp.Model, jp.PassTime, jp.PassPrice, jp.CoinMin, jp.UpPrice));
+
+			AnJianConfigDefine aj = BinDataReader.GetAnJianConfigData("3_1");
+			Assert.Equal(("3_1", "智能通道", 1, 3f, 135L, 2700L, 210000L), (aj.SringID, aj.Name, aj.Model, aj.PassTime, aj.PassPrice, aj.CoinMin, aj.UpPrice));
+
+			RailwayConfigDefine rw = BinDataReader.GetRailwayConfigData("7");
+			Assert.Equal(("7", "空中巴士", 1, 10, 76L, 760L, 52700L), (rw.SringID, rw.Name, rw.Model, rw.PosCount, rw.PeoplePrice, rw.CoinMin, rw.UpPrice));
+
+			RocketConfigDefine rk = BinDataReader.GetRocketConfigData("1_11");
+			Assert.Equal(("1_11", "宇宙飞船", 2, 7, 466L, 6524L, 121000L), (rk.SringID, rk.Name, rk.Model, rk.PosCount, rk.PeoplePrice, rk.CoinMin, rk.UpPrice));
+
+			WorkerJianPiaoConfigDefine wj = BinDataReader.GetWorkerJianPiaoConfigData("4_20");
+			Assert.Equal(("4_20", "小蓝", 1, 0.61f, 1670000000L), (wj.SringID, wj.Name, wj.Model, wj.AddCoin, wj.UpPrice));
+
+			// A level-0 row: locked, no bonus, the unlock price.
+			WorkerAnJianConfigDefine wa = BinDataReader.GetWorkerAnJianConfigData("1_0");
+			Assert.Equal(("1_0", "大黑", 0, 0f, 3000L), (wa.SringID, wa.Name, wa.Model, wa.AddCoin, wa.UpPrice));
+		}
+
+		[Theory]
+		[MemberData(nameof(Tables))]
+		public void EveryKeyTheGameBuildsResolves(string table)
+		{
+			// "<n>_<lv>" for the four buildings or staff posts; the railway's key is the level alone.
+			List<string> keys = new List<string>();
+			for (int lv = 0; lv <= 20; lv++)
+			{
+				if (table == "Railway")
+				{
+					keys.Add(lv.ToString());
+				}
+				else
+				{
+					for (int n = 1; n <= 4; n++)
+					{
+						keys.Add(n + "_" + lv);
+					}
+				}
+			}
+			foreach (string key in keys)
+			{
+				Assert.Equal(key, GameLookup(table, key));
+			}
+			Assert.Equal(keys.Count, GameRowCount(table));
+		}
+
+		[Theory]
+		[MemberData(nameof(Tables))]
+		public void MissingKeyGivesNullAndAnErrorLine(string table)
+		{
+			Assert.Null(GameLookup(table, "5_0"));
+
+			// The game's tables sit in BinDataReader's private fields, so the same file is loaded
+			// the same way here to reach the table's Logger.
+			Logger logger;
+			Func<string, object> lookup;
+			LoadTable(table, out logger, out lookup);
+			CaptureTarget capture = new CaptureTarget();
+			logger.AddTarget(capture);
+
+			Assert.NotNull(lookup(table == "Railway" ? "20" : "4_20"));
+			Assert.Empty(capture.Lines);
+			Assert.Null(lookup("5_0"));
+			var line = Assert.Single(capture.Lines);
+			Assert.Equal(LogLevel.Error, line.level);
+			Assert.Equal("Get" + table + "ConfigBySringID failed, SringID: 5_0", line.msg);
+		}
+
+		// The row's SringID as BinDataReader answers the key, or null.
+		static string GameLookup(string table, string key)
+		{
+			switch (table)
+			{
+				case "JianPiao":
+					return BinDataReader.GetJianPiaoConfigData(key)?.SringID;
+				case "AnJian":
+					return BinDataReader.GetAnJianConfigData(key)?.SringID;
+				case "Railway":
+					return BinDataReader.GetRailwayConfigData(key)?.SringID;
+				case "Rocket":
+					return BinDataReader.GetRocketConfigData(key)?.SringID;
+				case "WorkerJianPiao":
+					return BinDataReader.GetWorkerJianPiaoConfigData(key)?.SringID;
+				default:
+					return BinDataReader.GetWorkerAnJianConfigData(key)?.SringID;
+			}
+		}
+
+		static int GameRowCount(string table)
+		{
+			switch (table)
+			{
+				case "JianPiao":
+					return BinDataReader.GetJianPiaoConfigList().Count;
+				case "AnJian":
+					return BinDataReader.GetAnJianConfigList().Count;
+				case "Railway":
+					return BinDataReader.GetRailwayConfigList().Count;
+				case "Rocket":
+					return BinDataReader.GetRocketConfigList().Count;
+				case "WorkerJianPiao":
+					return BinDataReader.GetWorkerJianPiaoConfigList().Count;
+				default:
+					return BinDataReader.GetWorkerAnJianConfigList().Count;
+			}
+		}
+
+		// A fresh table read from the file BinDataReader reads, as BinDataReader reads it.
+		static void LoadTable(string table, out Logger logger, out Func<string, object> lookup)
+		{
+			byte[] bytes = ToolsManager.Instance.LoadDataConfig("TabtoyDataBaseBin/DataConfig_" + table + "Config");
+			DataReader reader = new DataReader(new MemoryStream(bytes));
+			Assert.True(reader.ReadHeader());
+			switch (table)
+			{
+				case "JianPiao":
+				{
+					DataConfig_JianPiaoConfig t = new DataConfig_JianPiaoConfig();
+					DataConfig_JianPiaoConfig.Deserialize(t, reader);
+					logger = t.TableLogger;
+					lookup = key => t.GetJianPiaoConfigBySringID(key);
+					break;
+				}
+				case "AnJian":
+				{
+					DataConfig_AnJianConfig t = new DataConfig_AnJianConfig();
+					DataConfig_AnJianConfig.Deserialize(t, reader);
+					logger = t.TableLogger;
+					lookup = key => t.GetAnJianConfigBySringID(key);
+					break;
+				}
+				case "Railway":
+				{
+					DataConfig_RailwayConfig t = new DataConfig_RailwayConfig();
+					DataConfig_RailwayConfig.Deserialize(t, reader);
+					logger = t.TableLogger;
+					lookup = key => t.GetRailwayConfigBySringID(key);
+					break;
+				}
+				case "Rocket":
+				{
+					DataConfig_RocketConfig t = new DataConfig_RocketConfig();
+					DataConfig_RocketConfig.Deserialize(t, reader);
+					logger = t.TableLogger;
+					lookup = key => t.GetRocketConfigBySringID(key);
+					break;
+				}
+				case "WorkerJianPiao":
+				{
+					DataConfig_WorkerJianPiaoConfig t = new DataConfig_WorkerJianPiaoConfig();
+					DataConfig_WorkerJianPiaoConfig.Deserialize(t, reader);
+					logger = t.TableLogger;
+					lookup = key => t.GetWorkerJianPiaoConfigBySringID(key);
+					break;
+				}
+				default:
+				{
+					DataConfig_WorkerAnJianConfig t = new DataConfig_WorkerAnJianConfig();
+					DataConfig_WorkerAnJianConfig.Deserialize(t, reader);
+					logger = t.TableLogger;
+					lookup = key => t.GetWorkerAnJianConfigBySringID(key);
+					break;
+				}
+			}
+		}
+	}
+}
