@@ -237,7 +237,11 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int b) { return s_up.Contains(KeyCode.Mouse0 + b); }
 
         /// <summary>Host: the touches of the next frame.</summary>
-        public static void SetTouches(params Touch[] touches) { s_touches = touches ?? new Touch[0]; }
+        public static void SetTouches(params Touch[] touches)
+        {
+            s_touches = touches ?? new Touch[0];
+            if (s_touches.Length > 0) mousePosition = s_touches[0].position;
+        }
         /// <summary>Host: press (true) or release (false) a key from the next frame on.</summary>
         public static void SetKey(KeyCode key, bool pressed)
         {
