@@ -9,12 +9,11 @@ namespace IXRALIX
     /// <summary>
     /// 效果管理: effects are the Resources prefabs "Effect/&lt;name&gt;", tips "Tips/&lt;name&gt;". Pooled
     /// effects come from "ObjPool" (their RecycleCtrl returns them), tips from "UIPool" (their
-    /// UITipCol returns them). Every prefab is loaded once, so a pool sees the same prefab again.
+    /// UITipCol returns them).
     /// </summary>
     public class EffectHandle
     {
         private MainMono Com;
-        private Dictionary<string, GameObject> m_dicPrefab;
         // 已显示的效果, with the pool it came from (null when instantiated)
         private Dictionary<GameObject, SpawnPool> m_dicEffect;
         // 定时隐藏 of the effects given a lifeSeconds
@@ -75,7 +74,6 @@ namespace IXRALIX
 
         private void __Init()
         {
-            m_dicPrefab = new Dictionary<string, GameObject>();
             m_dicEffect = new Dictionary<GameObject, SpawnPool>();
             m_dicLife = new Dictionary<GameObject, strDelay>();
             __GetPool("ObjPool");
@@ -93,16 +91,11 @@ namespace IXRALIX
 
         private GameObject __LoadPrefab(string path)
         {
-            GameObject prefab;
-            if (!m_dicPrefab.TryGetValue(path, out prefab) || prefab == null)
+            // Resources hands back the same prefab each time, so a pool sees it again.
+            GameObject prefab = Resources.Load(path) as GameObject;
+            if (prefab == null)
             {
-                prefab = Resources.Load(path) as GameObject;
-                if (prefab == null)
-                {
-                    LogMag.Log("EffectHandle __LoadPrefab Resources load " + path + " is null");
-                    return null;
-                }
-                m_dicPrefab[path] = prefab;
+                LogMag.Log("EffectHandle __LoadPrefab Resources load " + path + " is null");
             }
             return prefab;
         }

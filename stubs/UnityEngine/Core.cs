@@ -5,7 +5,8 @@
 //   UNITY_STREAMING_PATH   streaming assets folder (default: StreamingAssets beside the game dll)
 //   UNITY_RESOURCES_PATH   Resources folder (default: Resources beside the game dll)
 //   UNITY_SCREEN           screen size "WxH" (default 720x1280)
-//   UNITY_QUIET            1: Debug.Log writes nothing to the console (messages still go to listeners)
+//   UNITY_QUIET            1: Debug.Log writes nothing to the console (warnings and errors still
+//                          do, and every message still goes to listeners)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -55,7 +56,7 @@ namespace UnityEngine
         static void Write(object message, LogType type)
         {
             string text = message == null ? "Null" : message.ToString();
-            if (Environment.GetEnvironmentVariable("UNITY_QUIET") != "1")
+            if (type != LogType.Log || Environment.GetEnvironmentVariable("UNITY_QUIET") != "1")
             {
                 Console.WriteLine((type == LogType.Log ? "" : "[" + type + "] ") + text);
             }
