@@ -2,7 +2,7 @@
 // (built from Scenes/*.scene.txt in the prefab text format), loads "Loading", steps frames of 1/30 s
 // and reads typed commands from standard input or from the file named as the first argument:
 //   wait SECONDS            run the game for that many seconds
-//   tap PATH [ui]           a tap on a scene object (OnMouseUpAsButton); "ui": the touch is over UI
+//   tap PATH [ui]           a tap on a scene object on screen (OnMouseUpAsButton); "ui": over UI
 //   click PATH              a tap on a UI button
 //   slide PATH VALUE        drag a slider to the value
 //   key escape              press and release Escape (Android's back button)
@@ -85,6 +85,10 @@ namespace Example
                 {
                     GameObject go = Need(w[1]);
                     Vector3 p = Camera.main == null ? Vector3.zero : Camera.main.WorldToScreenPoint(go.transform.position);
+                    if (p.z <= 0 || p.x < 0 || p.x > Screen.width || p.y < 0 || p.y > Screen.height)
+                    {
+                        return "(off screen)\n";
+                    }
                     Touch(ui, new Touch { fingerId = 0, position = p, phase = TouchPhase.Ended });
                     go.SendMessage("OnMouseUpAsButton");
                     Release();
@@ -173,7 +177,7 @@ namespace Example
             GameObject root = path == null ? null : Need(path);
             foreach (GameObject go in root == null ? Engine.AllObjects(true) : new[] { root })
             {
-                if (root != null || (go.transform.parent == null && go.GetComponentInChildren<Graphic>() != null))
+                if (root != null || go.GetComponent<Canvas>() != null)
                 {
                     ShowTree(go.transform, 0, sb);
                 }

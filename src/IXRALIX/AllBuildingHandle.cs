@@ -304,7 +304,7 @@ namespace IXRALIX
             int peopleCount = 10000;
             for (int i = 0; i < AllJianPiaoKouList.Count; i++)
             {
-                if (AllJianPiaoKouList[i].buildingState != BuildingState.unbuild
+                if (AllJianPiaoKouList[i].buildingState != BuildingState.locking
                     && AllJianPiaoKouList[i].WaitPeopleList.Count < AllJianPiaoKouList[i].WaitMaxCount
                     && AllJianPiaoKouList[i].WaitPeopleList.Count < peopleCount)
                 {
@@ -321,7 +321,7 @@ namespace IXRALIX
             int peopleCount = 10000;
             for (int i = 0; i < AllJianPiaoKouList.Count; i++)
             {
-                if (AllJianPiaoKouList[i].buildingState != BuildingState.unbuild
+                if (AllJianPiaoKouList[i].buildingState != BuildingState.locking
                     && AllJianPiaoKouList[i].WaitPeopleList.Count < AllJianPiaoKouList[i].WaitMaxCount
                     && AllJianPiaoKouList[i].WaitPeopleList.Count < peopleCount)
                 {
@@ -344,7 +344,7 @@ namespace IXRALIX
             int peopleCount = 10000;
             for (int i = 0; i < AllAnJianKouList.Count; i++)
             {
-                if (AllAnJianKouList[i].buildingState != BuildingState.unbuild
+                if (AllAnJianKouList[i].buildingState != BuildingState.locking
                     && AllAnJianKouList[i].WaitPeopleList.Count < AllAnJianKouList[i].WaitMaxCount
                     && AllAnJianKouList[i].WaitPeopleList.Count < peopleCount)
                 {

@@ -20,12 +20,10 @@ namespace IXRALIX
     }
 
     /// <summary>
-    /// 建筑状态: unbuild until Init reads the level, locking at level 0, then noWork (idle) or work
-    /// (serving someone).
+    /// 建筑状态: locking at level 0, then noWork (idle) or work (serving someone).
     /// </summary>
     public enum BuildingState
     {
-        unbuild,
         locking,
         noWork,
         work

@@ -22,14 +22,21 @@ namespace UnityEngine
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
+        static Camera s_main;
+
         public static Camera main
         {
             get
             {
+                if (s_main != null && s_main.isActiveAndEnabled && s_main.tag == "MainCamera")
+                {
+                    return s_main;
+                }
+                s_main = null;
                 foreach (GameObject go in Engine.AllObjects(true))
                 {
                     Camera c = go.GetComponent<Camera>();
-                    if (go.tag == "MainCamera" && c != null && c.enabled) return c;
+                    if (go.tag == "MainCamera" && c != null && c.enabled) return s_main = c;
                 }
                 return null;
             }
@@ -111,9 +118,14 @@ namespace UnityEngine
         static void CheckTriggers()
         {
             List<Collider> all = new List<Collider>();
+            List<Bounds> boxes = new List<Bounds>();
             foreach (Component c in Engine.AllComponents(false))
             {
-                if (c is Collider col && col.enabled) all.Add(col);
+                if (c is Collider col && col.enabled)
+                {
+                    all.Add(col);
+                    boxes.Add(col.bounds);
+                }
             }
             HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < all.Count; i++)
@@ -121,7 +133,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if ((a.isTrigger || b.isTrigger) && a.m_go != b.m_go && a.bounds.Intersects(b.bounds))
+                    if ((a.isTrigger || b.isTrigger) && a.m_go != b.m_go && boxes[i].Intersects(boxes[j]))
                     {
                         now.Add(new KeyValuePair<Collider, Collider>(a, b));
                     }

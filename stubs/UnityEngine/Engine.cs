@@ -398,13 +398,23 @@ namespace UnityEngine
         /// <summary>Makes live the roots built outside the scene by a scene builder.</summary>
         internal static void BringNewRoots()
         {
+            List<Snapshot> pending = new List<Snapshot>();
             foreach (Transform root in s_roots.ToArray())
             {
                 if (!root.m_go.m_live && root.m_go.m_pendingScene)
                 {
                     root.m_go.m_pendingScene = false;
-                    Bring(root.m_go);
+                    pending.Add(ActiveStates(root.m_go));
                 }
+            }
+            // All of the scene is live before any Awake, so each can find the others.
+            foreach (Snapshot s in pending)
+            {
+                SetLive(s.m_root);
+            }
+            foreach (Snapshot s in pending)
+            {
+                ApplyActivation(s);
             }
         }
 

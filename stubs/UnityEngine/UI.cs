@@ -165,12 +165,17 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             AsyncOperation op = new AsyncOperation { allowSceneActivation = true };
-            int startFrame = Time.frameCount;
+            int startFrame = Time.frameCount, allowedFrame = -1;
             bool loaded = false;
             op.m_progress = () => loaded ? 1 : Math.Min(0.9f, (Time.frameCount - startFrame) * 0.1f);
             op.m_isDone = () =>
             {
-                if (!loaded && op.allowSceneActivation && Time.frameCount - startFrame >= 9)
+                if (allowedFrame < 0 && op.allowSceneActivation)
+                {
+                    allowedFrame = Time.frameCount;
+                }
+                // The switch comes a frame after activation is allowed, as Unity's does.
+                if (!loaded && allowedFrame >= 0 && Time.frameCount > allowedFrame && Time.frameCount - startFrame >= 9)
                 {
                     loaded = true;
                     LoadScene(index);
