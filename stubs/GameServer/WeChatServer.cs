@@ -15,6 +15,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Threading;
 
 namespace GameServer
 {
@@ -39,10 +40,10 @@ namespace GameServer
             }
             Port = port;
             m_key = key;
-            m_listener = new HttpListener();
-            m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            m_listener.Start();
-            Serve(m_listener);
+            HttpListener listener = m_listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() => Serve(listener)) { IsBackground = true }.Start();
         }
 
         public void Stop()
@@ -50,14 +51,14 @@ namespace GameServer
             m_listener?.Close();
         }
 
-        async void Serve(HttpListener listener)
+        void Serve(HttpListener listener)
         {
-            while (listener.IsListening)
+            while (true)
             {
                 HttpListenerContext context;
                 try
                 {
-                    context = await listener.GetContextAsync();
+                    context = listener.GetContext();
                 }
                 catch (Exception)
                 {

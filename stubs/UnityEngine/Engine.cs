@@ -344,6 +344,7 @@ namespace UnityEngine
         public static void Step(float dt)
         {
             Time.Advance(dt);
+            StartPending();
             s_fixedAccumulator += Time.deltaTime;
             float frameDelta = Time.deltaTime;
             while (s_fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0)
@@ -356,14 +357,7 @@ namespace UnityEngine
                 ResumeCoroutines(Coroutine.Phase.Fixed);
             }
             Time.deltaTime = frameDelta;
-            foreach (Component c in s_components.ToArray())
-            {
-                if (c is Behaviour b && !b.m_started && b.m_enabled && !c.m_destroyed && c.m_go.activeInHierarchy)
-                {
-                    b.m_started = true;
-                    Send(c, "Start", null);
-                }
-            }
+            StartPending();
             Broadcast("Update");
             RunInvokes();
             s_polls.RemoveAll(p => p());
@@ -377,6 +371,19 @@ namespace UnityEngine
                 {
                     s_destroyQueue.Remove(d);
                     DestroyNow(d.Key);
+                }
+            }
+        }
+
+        /// <summary>Start for the behaviours enabled since the last call, before their first FixedUpdate or Update.</summary>
+        static void StartPending()
+        {
+            foreach (Component c in s_components.ToArray())
+            {
+                if (c is Behaviour b && !b.m_started && b.m_enabled && !c.m_destroyed && c.m_go.activeInHierarchy)
+                {
+                    b.m_started = true;
+                    Send(c, "Start", null);
                 }
             }
         }
