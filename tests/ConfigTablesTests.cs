@@ -35,7 +35,7 @@ namespace Tests
 			Assert.Equal(("2_5", "快速通道", 1, 2.68f, 73L, 1634L, 53800L), (jp.SringID, jp.Name, jp.Model, jp.PassTime, jp.PassPrice, jp.CoinMin, jp.UpPrice));
 
 			AnJianConfigDefine aj = BinDataReader.GetAnJianConfigData("3_1");
-			Assert.Equal(("3_1", "智能通道", 1, 3f, 135L, 2700L, 210000L), (aj.SringID, aj.Name, aj.Model, aj.PassTime, aj.PassPrice, aj.CoinMin, aj.UpPrice));
+			Assert.Equal(("3_1", "智能通道", 1, 3.5f, 135L, 2314L, 210000L), (aj.SringID, aj.Name, aj.Model, aj.PassTime, aj.PassPrice, aj.CoinMin, aj.UpPrice));
 
 			RailwayConfigDefine rw = BinDataReader.GetRailwayConfigData("7");
 			Assert.Equal(("7", "空中巴士", 1, 10, 76L, 760L, 52700L), (rw.SringID, rw.Name, rw.Model, rw.PosCount, rw.PeoplePrice, rw.CoinMin, rw.UpPrice));

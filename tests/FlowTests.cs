@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using IXRALIX;
@@ -22,12 +23,8 @@ namespace Tests
             // A new player with 0 coins, so the main panel shows the coins in full.
             string save = Play.NewSave();
             File.WriteAllText(Path.Combine(save, "GameData.json"), JsonMapper.ToJson(new GameData { Coin = 0 }));
-            List<string> cmds = new List<string> { "wait 11", "tap UseBuildings/StartCarStation/StartCar/Bus" };
-            for (int i = 0; i < 240; i++)
-            {
-                cmds.AddRange(new[] { "wait 0.5", "show Canvas/Normal/Panel_Game(Clone)/panel/imgTopBg/imgCoin/txtCoin", "show UseBuildings/RocketStation/R0/txtInfo" });
-            }
-            string output = Play.Run(save, cmds.ToArray());
+            IEnumerable<string> sample = new[] { "wait 0.5", "show Canvas/Normal/Panel_Game(Clone)/panel/imgTopBg/imgCoin/txtCoin", "show UseBuildings/RocketStation/R0/txtInfo" };
+            string output = Play.Run(save, new[] { "wait 11", "tap UseBuildings/StartCarStation/StartCar/Bus" }.Concat(Enumerable.Repeat(sample, 240).SelectMany(c => c)).ToArray());
 
             long J = BinDataReader.GetJianPiaoConfigData("1_1").PassPrice, A = BinDataReader.GetAnJianConfigData("1_1").PassPrice;
             long R = BinDataReader.GetRailwayConfigData("1").PeoplePrice;
@@ -53,49 +50,38 @@ namespace Tests
             Assert.Equal(coins, JsonMapper.ToObject<GameData>(File.ReadAllText(Path.Combine(save, "GameData.json"))).Coin);
         }
 
+        static List<SinglePeopleCtrl> Dummies(int n) { return Enumerable.Range(0, n).Select(_ => new SinglePeopleCtrl()).ToList(); }
+
         [Fact]
         public void Gates_LeastBusyBuiltGateWithSpaceIsChosen_AFullQueueRefuses()
         {
             Game.Start();
-            JianPiaoKouCtrl[] gates = new JianPiaoKouCtrl[4];
-            List<SinglePeopleCtrl>[] lists = new List<SinglePeopleCtrl>[4];
-            BuildingState[] states = new BuildingState[4];
-            for (int i = 0; i < 4; i++)
-            {
-                gates[i] = At<JianPiaoKouCtrl>("UseBuildings/JianPiaoStation/JP" + i);
-                lists[i] = gates[i].WaitPeopleList;
-                states[i] = gates[i].buildingState;
-                gates[i].WaitPeopleList = new List<SinglePeopleCtrl>();
-            }
+            JianPiaoKouCtrl[] gates = GameObject.Find("UseBuildings/JianPiaoStation").GetComponentsInChildren<JianPiaoKouCtrl>();
+            var saved = gates.Select(g => (g.WaitPeopleList, g.buildingState)).ToArray();
             try
             {
                 // JP0 3 waiting, JP1 1, JP2 locked and empty, JP3 full.
                 int[] waiting = { 3, 1, 0, gates[3].WaitMaxCount };
                 for (int i = 0; i < 4; i++)
                 {
+                    gates[i].WaitPeopleList = Dummies(waiting[i]);
                     gates[i].ChangeState(i == 2 ? BuildingState.locking : BuildingState.noWork);
-                    for (int n = 0; n < waiting[i]; n++) gates[i].WaitPeopleList.Add(new SinglePeopleCtrl());
                 }
                 SinglePeopleCtrl p = new SinglePeopleCtrl();
                 MainManager.Instance.FindJianPiaoKou(p);
                 Assert.Same(p, gates[1].WaitPeopleList[1]);
-
                 Assert.False(gates[3].AddWaitPeopleList(p));
                 Assert.Equal(gates[3].WaitMaxCount, gates[3].WaitPeopleList.Count);
 
                 // Only the locked gate has space: nobody is sent, the bus waits.
-                while (gates[0].AddWaitPeopleList(new SinglePeopleCtrl()) | gates[1].AddWaitPeopleList(new SinglePeopleCtrl())) { }
+                gates[0].WaitPeopleList = gates[1].WaitPeopleList = Dummies(gates[3].WaitMaxCount);
                 Assert.False(MainManager.Instance.IsHaveJianPiaoKou());
-                MainManager.Instance.FindJianPiaoKou(new SinglePeopleCtrl());
+                MainManager.Instance.FindJianPiaoKou(p);
                 Assert.Empty(gates[2].WaitPeopleList);
             }
             finally
             {
-                for (int i = 0; i < 4; i++)
-                {
-                    gates[i].WaitPeopleList = lists[i];
-                    gates[i].ChangeState(states[i]);
-                }
+                for (int i = 0; i < 4; i++) (gates[i].WaitPeopleList, gates[i].buildingState) = saved[i];
             }
         }
 
@@ -104,9 +90,8 @@ namespace Tests
         {
             Game.Start();
             RailwayCtrl train = At<RailwayCtrl>("UseBuildings/RailwayStation/Train");
-            State state = train.carState;
-            List<SinglePeopleCtrl> aboard = train.carPeopleList;
-            train.carPeopleList = new List<SinglePeopleCtrl>();
+            var saved = (train.carState, train.carPeopleList, MainManager.Instance.GetGameData().Coin);
+            train.carPeopleList = Dummies(0);
             try
             {
                 train.carState = State.run;
@@ -117,13 +102,13 @@ namespace Tests
                 train.carState = State.wait;
                 Assert.True(MainManager.Instance.CheckGetOnCar(new SinglePeopleCtrl()));
                 Assert.Single(train.carPeopleList);
-                while (train.carPeopleList.Count < train.MaxPeopleCount) train.carPeopleList.Add(new SinglePeopleCtrl());
+                train.carPeopleList = Dummies(train.MaxPeopleCount);
                 Assert.False(MainManager.Instance.CheckGetOnCar(new SinglePeopleCtrl()));
             }
             finally
             {
-                train.carPeopleList = aboard;
-                train.carState = state;
+                (train.carState, train.carPeopleList, MainManager.Instance.GetGameData().Coin) = saved;
+                MainManager.Instance.SaveGameData();
             }
         }
 
@@ -131,51 +116,46 @@ namespace Tests
         public void Rocket_LaunchesOnlyWhenAllAssignedHaveBoarded_AndPaysEverySeat()
         {
             Game.Start();
+            GameData data = MainManager.Instance.GetGameData();
+            long coins = data.Coin;
             GameObject go = new GameObject("TestRocket");
-            go.transform.position = new Vector3(0, 0, 100);
             RocketCtrl rocket = go.AddComponent<RocketCtrl>();
             rocket.index = 3;
             rocket.Model = new GameObject("Model").transform;
             rocket.Model.SetParent(go.transform, false);
             for (int i = 0; i < 4; i++) new GameObject("M" + i).transform.SetParent(rocket.Model, false);
-            rocket.txtLv = new GameObject("txtLv").AddComponent<Text>();
-            rocket.txtInfo = new GameObject("txtInfo").AddComponent<Text>();
+            rocket.txtLv = go.AddComponent<Text>();
+            rocket.txtInfo = rocket.Model.gameObject.AddComponent<Text>();
             rocket.Init();
-            List<SinglePeopleCtrl> people = new List<SinglePeopleCtrl>();
-            long coins = MainManager.Instance.GetGameData().Coin;
+            List<SinglePeopleCtrl> people = Dummies(rocket.MaxPeopleCount);
             try
             {
-                for (int i = 0; i < rocket.MaxPeopleCount; i++)
+                foreach (SinglePeopleCtrl p in people)
                 {
-                    GameObject body = new GameObject("Passenger") { tag = "people" };
-                    SinglePeopleCtrl p = new SinglePeopleCtrl { m_Obj = body, m_Trans = body.transform };
-                    MainManager.Instance.IntoUsePeopleDic(body, p);
-                    people.Add(p);
+                    p.m_Obj = new GameObject("Passenger") { tag = "people" };
+                    MainManager.Instance.IntoUsePeopleDic(p.m_Obj, p);
                     rocket.GetOnRocket(p);
                 }
-                for (int i = 0; i < people.Count; i++)
+                foreach (SinglePeopleCtrl p in people)
                 {
                     Assert.Equal(BuildingState.noWork, rocket.buildingState);
-                    rocket.SendMessage("OnTriggerEnter", people[i].m_Obj.AddComponent<BoxCollider>());
+                    rocket.SendMessage("OnTriggerEnter", p.m_Obj.AddComponent<BoxCollider>());
                 }
-                Assert.Equal(BuildingState.work, rocket.buildingState);
-                Assert.Equal("<color=green>飞行中</color>", rocket.txtInfo.text);
-                long seat = BinDataReader.GetRocketConfigData("1_" + MainManager.Instance.GetGameData().AllBuildingLvList[3][0]).PeoplePrice;
-                Assert.Equal(coins + seat * rocket.MaxPeopleCount, MainManager.Instance.GetGameData().Coin);
-
-                // In flight it takes nobody.
+                Assert.Equal((BuildingState.work, "<color=green>飞行中</color>"), (rocket.buildingState, rocket.txtInfo.text));
+                long seat = BinDataReader.GetRocketConfigData("1_" + data.AllBuildingLvList[3][0]).PeoplePrice;
+                Assert.Equal(coins + seat * rocket.MaxPeopleCount, data.Coin);
                 rocket.GetOnRocket(people[0]);
                 Assert.Empty(rocket.rocketPeopleList);
             }
             finally
             {
-                // The launch returns its passengers to the pool; these bodies have no agent.
-                foreach (SinglePeopleCtrl p in people) MainManager.Instance.RemoveUsePeopleDic(p);
+                // The launch pools its passengers; these have no agent, so they leave the pool.
+                people.ForEach(MainManager.Instance.RemoveUsePeopleDic);
                 var pool = (List<SinglePeopleCtrl>)typeof(AllPeopleHandle).GetField("noUsePeopleCtrlPool", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MainManager.Instance.APH);
                 pool.RemoveAll(people.Contains);
                 people.ForEach(p => UnityEngine.Object.Destroy(p.m_Obj));
                 UnityEngine.Object.Destroy(go);
-                MainManager.Instance.GetGameData().Coin = coins;
+                data.Coin = coins;
                 MainManager.Instance.SaveGameData();
             }
         }
@@ -184,40 +164,27 @@ namespace Tests
         public void Cards_RailwayCountRedFrom80Percent_SecurityThroughputFromItsOwnTable()
         {
             Game.Start();
-            AllBuildingHandle abh = MainManager.Instance.ABH;
-            Action update = (Action)typeof(AllBuildingHandle).GetMethod("__Update", BindingFlags.Instance | BindingFlags.NonPublic).CreateDelegate(typeof(Action), abh);
-            WaitCarStationCtrl[] stations = new WaitCarStationCtrl[4];
-            List<SinglePeopleCtrl>[] lists = new List<SinglePeopleCtrl>[4];
-            int capacity = 0;
-            for (int i = 0; i < 4; i++)
-            {
-                stations[i] = GameObject.Find("UseBuildings/WaitCarStationAll").transform.GetChild(i).GetComponent<WaitCarStationCtrl>();
-                lists[i] = stations[i].WaitPeopleList;
-                stations[i].WaitPeopleList = new List<SinglePeopleCtrl>();
-                if (stations[i].gameObject.activeInHierarchy) capacity += stations[i].WaitMaxCount;
-            }
+            Action update = (Action)typeof(AllBuildingHandle).GetMethod("__Update", BindingFlags.Instance | BindingFlags.NonPublic).CreateDelegate(typeof(Action), MainManager.Instance.ABH);
+            WaitCarStationCtrl[] stations = GameObject.Find("UseBuildings/WaitCarStationAll").GetComponentsInChildren<WaitCarStationCtrl>(true);
+            List<SinglePeopleCtrl>[] lists = stations.Select(w => w.WaitPeopleList).ToArray();
+            int capacity = stations.Where(w => w.gameObject.activeInHierarchy).Sum(w => w.WaitMaxCount);
             List<int> security = MainManager.Instance.GetGameData().AllBuildingLvList[1];
             List<int> levels = new List<int>(security);
             Text waiting = At<Text>("UseBuildings/TipCards/RailwayCard/Canvas/txtPeople");
             try
             {
                 int red = (int)Math.Ceiling(capacity * 0.8f);
-                for (int n = 0; n < red; n++) stations[0].WaitPeopleList.Add(new SinglePeopleCtrl());
+                foreach (WaitCarStationCtrl w in stations) w.WaitPeopleList = Dummies(w == stations[0] ? red : 0);
                 update();
                 Assert.Equal((red.ToString(), Color.red), (waiting.text, waiting.color));
                 stations[0].WaitPeopleList.RemoveAt(0);
                 update();
                 Assert.Equal(((red - 1).ToString(), Color.white), (waiting.text, waiting.color));
 
-                // A security row whose pass time differs from the ticket table's, so the sum tells them apart.
-                string key = null;
-                for (int i = 1; i <= 80 && key == null; i++)
-                {
-                    string k = (1 + (i - 1) / 20) + "_" + (1 + (i - 1) % 20);
-                    if (BinDataReader.GetAnJianConfigData(k).PassTime != BinDataReader.GetJianPiaoConfigData(k).PassTime) key = k;
-                }
-                Assert.True(key != null, "every security PassTime equals the ticket gate's: the card's table cannot be told");
-                security[key[0] - '1'] = int.Parse(key.Substring(2));
+                // A security row whose pass time differs from the ticket table's tells the two apart.
+                var row = BinDataReader.GetAnJianConfigList().Find(r => r.PassTime != BinDataReader.GetJianPiaoConfigData(r.SringID).PassTime);
+                Assert.True(row != null, "every security PassTime equals the ticket gate's: the card's table cannot be told");
+                security[row.SringID[0] - '1'] = int.Parse(row.SringID.Substring(2));
                 float perMinute = 0;
                 for (int i = 0; i < 4; i++)
                 {
@@ -228,7 +195,7 @@ namespace Tests
             }
             finally
             {
-                for (int i = 0; i < 4; i++) stations[i].WaitPeopleList = lists[i];
+                for (int i = 0; i < stations.Length; i++) stations[i].WaitPeopleList = lists[i];
                 security.Clear();
                 security.AddRange(levels);
                 update();
