@@ -268,13 +268,11 @@ namespace IXRALIX
                             rawList[index + offset].texture = img;
                         });
                     }
-
-                    // Only hides leading slots while i is below str.Length, so extra slots beyond
-                    // the digit count stay as they were.
-                    if (i < offset)
-                    {
-                        rawList[i].gameObject.SetActive(false);
-                    }
+                }
+                // Every slot before the first digit is hidden.
+                for (int i = 0; i < offset; i++)
+                {
+                    rawList[i].gameObject.SetActive(false);
                 }
             }
             else

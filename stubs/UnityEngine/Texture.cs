@@ -186,6 +186,13 @@ namespace UnityEngine
         {
             s_loaded.Remove(this);
             m_cache.Clear();
+            try
+            {
+                Directory.Delete(m_dir, true);
+            }
+            catch (IOException)
+            {
+            }
             m_destroyed = true;
         }
 
