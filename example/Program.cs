@@ -8,7 +8,7 @@
 //   key escape              press and release Escape (Android's back button)
 //   drag X1 Y1 X2 Y2 [ui]   one finger from one screen point to another over half a second
 //   pinch D1 D2 [ui]        two fingers from D1 to D2 pixels apart, around the screen centre
-//   show [PATH]             print the active UI (or the objects under PATH) with its texts
+//   show [PATH]             print the active UI (or the objects under PATH) with texts and sounds
 //   quit                    end the program
 // Settings (environment): UNITY_PERSISTENT_PATH, UNITY_SCREEN, UNITY_URL_MAP, UNITY_QUIET (see
 // stubs/UnityEngine/Core.cs and Net.cs).
@@ -200,6 +200,8 @@ namespace Example
             if (slider != null) sb.Append(" [slider ").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
             Image image = t.GetComponent<Image>();
             if (image != null && image.fillAmount < 1) sb.Append(" [fill ").Append(image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
+            AudioSource au = t.GetComponent<AudioSource>();
+            if (au != null) sb.Append(" [audio ").Append(au.clip == null ? "-" : au.clip.name).Append(au.isPlaying ? ", playing]" : "]");
             sb.Append('\n');
             foreach (Transform c in t)
             {

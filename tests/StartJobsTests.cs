@@ -83,6 +83,7 @@ public class StartJobsTests
         string save = Play.NewSave();
         string[] start = { "wait 8", S("Canvas/Window") };
         Assert.EndsWith("\nWindow\n", Run(save, start));
+        Run(Play.NewSave(), new[] { "wait 8", S("MainMono/auBG") }, "auBG [audio bgmusic, playing]");
         Assert.Equal(JsonMapper.ToJson(new GameData()), File.ReadAllText(FileOf(save)));
 
         // The next start on the same folder reads it back: changed values are shown and kept.
