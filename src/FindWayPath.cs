@@ -116,7 +116,6 @@ public class FindWayPath
             string _str = findWay[i];
             if (_str == _end)
             {
-                _path.Add(start.name);
                 return;
             }
 

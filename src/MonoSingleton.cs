@@ -20,10 +20,9 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
                 lock (_sysLock)
                 {
                     // If no instance exists yet, the first access creates a GameObject carrying T,
-                    // names it "[T]" and runs Init once.
+                    // names it "[T]"; its Awake runs Init once.
                     _instance = new GameObject(_name, typeof(T)).GetComponent<T>(); // 建立游戏对象并且添加脚本 
                     _instance.name = string.Format("[{0}]", typeof(T));// 对象初始化 
-                    _instance.Init();
                 }
             }
             return _instance; // 返回全局唯一实例 
@@ -53,7 +52,7 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
     // 销毁实例。 
     void OnDestroy()
     {
-        if (_instance != null)
+        if (_instance == this)
         {
             UnInit();
             _instance = null;

@@ -159,12 +159,11 @@ namespace Tests
             FindTest ft = Obj("find").AddComponent<FindTest>();
             ft.findway = way.transform;
             string route = Logs(() => Game.Run(Example.Host.Frame)).Single(l => l.Contains("=>"));
-            // The node before the end is listed twice (a slip in BStartFind: reported): only the order is checked.
-            Assert.Equal(new[] { "4,9,7", "9,4,58", "58,9,7", "" }, route.Split("=>").Distinct());
+            Assert.Equal("4,9,7=>9,4,58=>58,9,7=>", route);
 
             // 2 is the nearest open way but leads nowhere; door1 is nearer still but never taken.
             GameObject g = Graph(("1,door1,2,3", 0, 0), ("door1,1,5", 5, 0), ("2,1", 5, 1), ("3,1,5", 5, 5), ("5,3,door1", 10, 0));
-            Assert.Equal(new[] { "1,door1,2,3", "3,1,5", "5,3,door1" }, new FindWayPath(g.transform).GetPathWay("1", "5").Distinct());
+            Assert.Equal(new[] { "1,door1,2,3", "3,1,5", "5,3,door1" }, new FindWayPath(g.transform).GetPathWay("1", "5"));
             foreach (GameObject go in new[] { way, ft.gameObject, g }) Object.DestroyImmediate(go);
         }
 
@@ -201,12 +200,15 @@ namespace Tests
             Solo made = Solo.Instance;
             Assert.NotSame(first, made);
             Assert.Equal("[" + typeof(Solo) + "]", made.name);
+            Assert.Equal(1, made.inits);
 
-            // A second one removes its component only (its OnDestroy also clears Instance: reported).
+            // A second one removes its component only; the first stays the one.
             Solo dup = Obj("dup").AddComponent<Solo>();
             Game.Run(Example.Host.Frame);
             Assert.Null(dup.gameObject.GetComponent<Solo>());
             Assert.True(dup.gameObject.activeSelf);
+            Assert.Same(made, Solo.Instance);
+            Assert.Equal(0, made.uninits);
             Object.DestroyImmediate(made.gameObject);
             Object.DestroyImmediate(dup.gameObject);
         }
