@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using DataBase;
 using IXRALIX;
 using tabtoy;
@@ -145,57 +146,12 @@ namespace Tests
 			byte[] bytes = ToolsManager.Instance.LoadDataConfig("TabtoyDataBaseBin/DataConfig_" + table + "Config");
 			DataReader reader = new DataReader(new MemoryStream(bytes));
 			Assert.True(reader.ReadHeader());
-			switch (table)
-			{
-				case "JianPiao":
-				{
-					DataConfig_JianPiaoConfig t = new DataConfig_JianPiaoConfig();
-					DataConfig_JianPiaoConfig.Deserialize(t, reader);
-					logger = t.TableLogger;
-					lookup = key => t.GetJianPiaoConfigBySringID(key);
-					break;
-				}
-				case "AnJian":
-				{
-					DataConfig_AnJianConfig t = new DataConfig_AnJianConfig();
-					DataConfig_AnJianConfig.Deserialize(t, reader);
-					logger = t.TableLogger;
-					lookup = key => t.GetAnJianConfigBySringID(key);
-					break;
-				}
-				case "Railway":
-				{
-					DataConfig_RailwayConfig t = new DataConfig_RailwayConfig();
-					DataConfig_RailwayConfig.Deserialize(t, reader);
-					logger = t.TableLogger;
-					lookup = key => t.GetRailwayConfigBySringID(key);
-					break;
-				}
-				case "Rocket":
-				{
-					DataConfig_RocketConfig t = new DataConfig_RocketConfig();
-					DataConfig_RocketConfig.Deserialize(t, reader);
-					logger = t.TableLogger;
-					lookup = key => t.GetRocketConfigBySringID(key);
-					break;
-				}
-				case "WorkerJianPiao":
-				{
-					DataConfig_WorkerJianPiaoConfig t = new DataConfig_WorkerJianPiaoConfig();
-					DataConfig_WorkerJianPiaoConfig.Deserialize(t, reader);
-					logger = t.TableLogger;
-					lookup = key => t.GetWorkerJianPiaoConfigBySringID(key);
-					break;
-				}
-				default:
-				{
-					DataConfig_WorkerAnJianConfig t = new DataConfig_WorkerAnJianConfig();
-					DataConfig_WorkerAnJianConfig.Deserialize(t, reader);
-					logger = t.TableLogger;
-					lookup = key => t.GetWorkerAnJianConfigBySringID(key);
-					break;
-				}
-			}
+			Type type = typeof(DataConfig_JianPiaoConfig).Assembly.GetType("DataBase.DataConfig_" + table + "Config");
+			object t = Activator.CreateInstance(type);
+			type.GetMethod("Deserialize", new[] { type, typeof(DataReader) }).Invoke(null, new[] { t, reader });
+			logger = (Logger)type.GetField("TableLogger").GetValue(t);
+			MethodInfo get = type.GetMethod("Get" + table + "ConfigBySringID");
+			lookup = key => get.Invoke(t, new object[] { key, null });
 		}
 	}
 }

@@ -69,17 +69,6 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
-        }
-
-        public Ray ScreenPointToRay(Vector3 s)
-        {
-            Vector3 far = ScreenToWorldPoint(new Vector3(s.x, s.y, 1));
-            return new Ray(transform.position, far - transform.position);
-        }
-
         public void Render() { }
     }
 
@@ -174,21 +163,11 @@ namespace UnityEngine
         internal override Vector3 LocalSize { get { return size; } }
     }
 
-    public class SphereCollider : Collider
-    {
-        public float radius = 0.5f;
-        internal override Vector3 LocalSize { get { return Vector3.one * radius * 2; } }
-    }
-
     public class CapsuleCollider : Collider
     {
         public float radius = 0.5f;
         public float height = 2;
         internal override Vector3 LocalSize { get { return new Vector3(radius * 2, Math.Max(height, radius * 2), radius * 2); } }
-    }
-
-    public class MeshCollider : BoxCollider
-    {
     }
 
     public sealed class Rigidbody : Component

@@ -26,7 +26,6 @@ namespace UnityEngine
         public static float maximumDeltaTime = 1f / 3f;
         public static float timeScale = 1;
         public static int frameCount { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time; } }
 
         internal static void Advance(float dt)
         {
@@ -46,11 +45,9 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Write(message, LogType.Log); }
         public static void Log(object message, Object context) { Write(message, LogType.Log); }
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
         public static void LogError(object message, Object context) { Write(message, LogType.Error); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Error); }
         public static void LogException(Exception ex) { Write(ex.ToString(), LogType.Exception); }
 
         static void Write(object message, LogType type)
@@ -266,19 +263,12 @@ namespace UnityEngine
         }
         public static int width { get { return Part(0); } }
         public static int height { get { return Part(1); } }
-        public static float dpi { get { return 320; } }
         public static int sleepTimeout;
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier { get { return Environment.MachineName.ToLowerInvariant(); } }
-        public static string deviceModel { get { return "stand-in"; } }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
     }
 
     public class TextAsset : Object

@@ -80,20 +80,6 @@ namespace UnityEngine.Networking
     {
     }
 
-    public sealed class DownloadHandlerTexture : DownloadHandler
-    {
-        public Texture2D texture
-        {
-            get
-            {
-                Texture2D t = new Texture2D(2, 2);
-                if (m_data != null) t.LoadImage(m_data);
-                return t;
-            }
-        }
-        public static Texture2D GetContent(UnityWebRequest www) { return ((DownloadHandlerTexture)www.downloadHandler).texture; }
-    }
-
     public class UploadHandler : IDisposable
     {
         internal byte[] m_data;
@@ -108,16 +94,6 @@ namespace UnityEngine.Networking
     public sealed class UnityWebRequestAsyncOperation : AsyncOperation
     {
         public UnityWebRequest webRequest { get; internal set; }
-    }
-
-    public static class UnityWebRequestTexture
-    {
-        public static UnityWebRequest GetTexture(string url)
-        {
-            UnityWebRequest r = new UnityWebRequest(url, "GET");
-            r.downloadHandler = new DownloadHandlerTexture();
-            return r;
-        }
     }
 
     public sealed class UnityWebRequest : IDisposable

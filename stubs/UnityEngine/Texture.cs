@@ -11,15 +11,11 @@ using System.IO.Compression;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode;
-        public TextureWrapMode wrapMode;
     }
 
     public sealed class Texture2D : Texture
@@ -39,9 +35,6 @@ namespace UnityEngine
             m_pixels = new Color32[w * h];
         }
 
-        public Color GetPixel(int x, int y) { return m_pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color c) { m_pixels[y * width + x] = c; }
-        public Color32[] GetPixels32() { return (Color32[])m_pixels.Clone(); }
         public void Apply() { }
 
         /// <summary>Reads the active RenderTexture: blank, as nothing is rendered.</summary>
@@ -70,7 +63,6 @@ namespace UnityEngine
         }
 
         public byte[] EncodeToPNG() { return Png.Encode(m_pixels, width, height); }
-        public byte[] EncodeToJPG() { return EncodeToPNG(); }
     }
 
     public sealed class RenderTexture : Texture
@@ -95,18 +87,8 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
-
     public sealed class Material : Object
     {
-        public Color color = Color.white;
-        public Texture mainTexture;
-        public Shader shader;
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -114,14 +96,8 @@ namespace UnityEngine
         public AssetBundle assetBundle { get; internal set; }
     }
 
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
-
     public sealed class AssetBundle : Object
     {
-        static readonly List<AssetBundle> s_loaded = new List<AssetBundle>();
         string m_dir;
         readonly Dictionary<string, Object> m_cache = new Dictionary<string, Object>();
 
@@ -136,7 +112,6 @@ namespace UnityEngine
                     archive.ExtractToDirectory(dir);
                 }
                 AssetBundle b = new AssetBundle { m_dir = dir, name = name };
-                s_loaded.Add(b);
                 return b;
             }
             catch (InvalidDataException)
@@ -168,23 +143,8 @@ namespace UnityEngine
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public Object LoadAsset(string name, Type type) { return Resources.LoadFrom(m_dir, name, type, m_cache); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
-        {
-            return new AssetBundleRequest { asset = LoadAsset(name, typeof(T)) };
-        }
-        public string[] GetAllAssetNames()
-        {
-            List<string> names = new List<string>();
-            foreach (string f in Directory.GetFiles(m_dir, "*", SearchOption.AllDirectories))
-            {
-                names.Add(Path.GetRelativePath(m_dir, f).Replace('\\', '/'));
-            }
-            return names.ToArray();
-        }
-
         public void Unload(bool unloadAllLoadedObjects)
         {
-            s_loaded.Remove(this);
             m_cache.Clear();
             try
             {
@@ -196,10 +156,6 @@ namespace UnityEngine
             m_destroyed = true;
         }
 
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (AssetBundle b in s_loaded.ToArray()) b.Unload(unloadAllObjects);
-        }
     }
 
     /// <summary>PNG reading and writing (zlib through System.IO.Compression).</summary>

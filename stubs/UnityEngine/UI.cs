@@ -63,7 +63,6 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
     public class BaseEventData
@@ -204,21 +203,11 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
+    /// <summary>Marks a UI root (the host's `show` prints what is under one).</summary>
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
     }
 
-    public sealed class CanvasGroup : Behaviour
-    {
-        public float alpha = 1;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
-    }
 }
 
 namespace UnityEngine.UI
@@ -320,7 +309,6 @@ namespace UnityEngine.UI
             }
         }
         public float normalizedValue { get { return maxValue > minValue ? (m_Value - minValue) / (maxValue - minValue) : 0; } }
-        public void SetValueWithoutNotify(float v) { m_Value = Mathf.Clamp(v, minValue, maxValue); }
     }
 
     public class ScrollRect : Behaviour
@@ -330,11 +318,6 @@ namespace UnityEngine.UI
         public bool vertical = true;
         public float verticalNormalizedPosition = 1;
         public float horizontalNormalizedPosition;
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-        }
     }
 
     public class CanvasScaler : Behaviour
@@ -345,7 +328,4 @@ namespace UnityEngine.UI
         public float matchWidthOrHeight;
     }
 
-    public class GraphicRaycaster : Behaviour
-    {
-    }
 }
