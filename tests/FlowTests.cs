@@ -57,7 +57,9 @@ namespace Tests
         {
             Game.Start();
             JianPiaoKouCtrl[] gates = GameObject.Find("UseBuildings/JianPiaoStation").GetComponentsInChildren<JianPiaoKouCtrl>();
-            var saved = gates.Select(g => (g.WaitPeopleList, g.buildingState)).ToArray();
+            AnJianKouCtrl[] checks = GameObject.Find("UseBuildings/AnJianStation").GetComponentsInChildren<AnJianKouCtrl>();
+            NotMoveBuildingBase[] all = gates.Concat<NotMoveBuildingBase>(checks).ToArray();
+            var saved = all.Select(g => (g.WaitPeopleList, g.buildingState)).ToArray();
             try
             {
                 // JP0 3 waiting, JP1 1, JP2 locked and empty, JP3 full.
@@ -78,10 +80,19 @@ namespace Tests
                 Assert.False(MainManager.Instance.IsHaveJianPiaoKou());
                 MainManager.Instance.FindJianPiaoKou(p);
                 Assert.Empty(gates[2].WaitPeopleList);
+
+                // The same at security: the locked gate gets nobody.
+                for (int i = 0; i < 4; i++)
+                {
+                    checks[i].WaitPeopleList = Dummies(i == 2 ? 0 : checks[i].WaitMaxCount);
+                    checks[i].ChangeState(i == 2 ? BuildingState.locking : BuildingState.noWork);
+                }
+                Assert.False(MainManager.Instance.FindAnJianKou(p));
+                Assert.Empty(checks[2].WaitPeopleList);
             }
             finally
             {
-                for (int i = 0; i < 4; i++) (gates[i].WaitPeopleList, gates[i].buildingState) = saved[i];
+                for (int i = 0; i < all.Length; i++) (all[i].WaitPeopleList, all[i].buildingState) = saved[i];
             }
         }
 

@@ -23,7 +23,7 @@ namespace IXRALIX
 
         public void Init()
         {
-            m_listLoad = new List<string>();
+            __Init();
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace IXRALIX
         /// </summary>
         public void RemoveAtAll()
         {
-            m_listLoad.Clear();
+            __RemoveAtAll();
         }
 
         /// <summary>
@@ -39,10 +39,45 @@ namespace IXRALIX
         /// </summary>
         public bool CheckIsLoad(string str)
         {
-            return m_listLoad.Contains(str);
+            return __CheckIsLoad(str);
         }
 
         public void ABLoadPanelAsync(string str, Action<GameObject> callback, panelLevel level = panelLevel.Normal)
+        {
+            __ABLoadPanelAsync(str, callback, level);
+        }
+
+        public GameObject ABLoadPanel(string str, panelLevel level = panelLevel.Normal)
+        {
+            return __ABLoadPanel(str, level);
+        }
+
+        public void ABLoadObjAsync(string str, Vector3 pos, Quaternion rota, Transform parent, Action<GameObject> callback)
+        {
+            __ABLoadObjAsync(str, pos, rota, parent, callback);
+        }
+
+        public void ABLoadAnyAsync<T>(string str, Action<T> callback) where T : UnityEngine.Object
+        {
+            __LoadAsync<T>(str, callback);
+        }
+
+        private void __Init()
+        {
+            m_listLoad = new List<string>();
+        }
+
+        private void __RemoveAtAll()
+        {
+            m_listLoad.Clear();
+        }
+
+        private bool __CheckIsLoad(string str)
+        {
+            return m_listLoad.Contains(str);
+        }
+
+        private void __ABLoadPanelAsync(string str, Action<GameObject> callback, panelLevel level)
         {
             __LoadAsync<GameObject>(str, (GameObject prefab) =>
             {
@@ -54,12 +89,7 @@ namespace IXRALIX
             });
         }
 
-        public GameObject ABLoadPanel(string str, panelLevel level = panelLevel.Normal)
-        {
-            return __ABLoadPanel(str, level);
-        }
-
-        public void ABLoadObjAsync(string str, Vector3 pos, Quaternion rota, Transform parent, Action<GameObject> callback)
+        private void __ABLoadObjAsync(string str, Vector3 pos, Quaternion rota, Transform parent, Action<GameObject> callback)
         {
             __LoadAsync<GameObject>(str, (GameObject prefab) =>
             {
@@ -69,11 +99,6 @@ namespace IXRALIX
                     callback(go);
                 }
             });
-        }
-
-        public void ABLoadAnyAsync<T>(string str, Action<T> callback) where T : UnityEngine.Object
-        {
-            __LoadAsync<T>(str, callback);
         }
 
         private void __LoadAsync<T>(string str, Action<T> callback) where T : UnityEngine.Object

@@ -33,7 +33,7 @@ namespace IXRALIX
 
         public void RemoveDelay(strDelay data)
         {
-            m_listDelay.Remove(data);
+            __RemoveDelay(data);
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace IXRALIX
         /// </summary>
         public void RemoveAtAll()
         {
-            m_listDelay.Clear();
+            __RemoveAtAll();
         }
 
         public void ShowDelayLog()
@@ -58,6 +58,16 @@ namespace IXRALIX
             data.m_callback = callback;
             m_listDelay.Add(data);
             return data;
+        }
+
+        private void __RemoveDelay(strDelay data)
+        {
+            m_listDelay.Remove(data);
+        }
+
+        private void __RemoveAtAll()
+        {
+            m_listDelay.Clear();
         }
 
         private void __Update()
