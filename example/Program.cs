@@ -103,10 +103,8 @@ namespace Example
                 case "key":
                     Input.SetKey(KeyCode.Escape, true);
                     Engine.Step(Frame);
-                    Input.EndFrame();
                     Input.SetKey(KeyCode.Escape, false);
                     Engine.Step(Frame);
-                    Input.EndFrame();
                     return "";
                 case "drag":
                 {

@@ -106,12 +106,12 @@ namespace Tests
 				Assert.True(plain == null);
 
 				// No round running (Empty): win and fail do nothing.
-				PlayerPrefs.DeleteKey("GetSoulTimeByVedio");
+				PlayerPrefs.SetInt("GetSoulTimeByVedio", 0);
 				MM.State = GameState.Empty;
 				MM.WinHandle();
 				MM.FailHandle();
 				Assert.DoesNotContain(log, s => s.Contains("胜利") || s.Contains("失败了"));
-				Assert.False(PlayerPrefs.HasKey("GetSoulTimeByVedio"));
+				Assert.Equal(0, PlayerPrefs.GetInt("GetSoulTimeByVedio"));
 				MM.State = GameState.Stop;
 				MM.WinHandle();
 				MM.FailHandle();

@@ -1,25 +1,16 @@
 // Stand-in for UnityEngine's built-in components: Camera (perspective projection), colliders with
 // trigger overlaps checked each fixed step (world-space boxes), Rigidbody, Animator (parameters
-// only), AudioSource (plays for the clip's length; no sound), AudioListener, and NavMeshAgent
+// only), AudioSource (plays for the clip's length; no sound), and NavMeshAgent
 // (UnityEngine.AI: straight-line moves towards the destination at `speed`).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
-
     public sealed class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000;
-        public bool orthographic;
-        public float orthographicSize = 5;
-        public float depth;
-        public RenderTexture targetTexture;
         public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         static Camera s_main;
@@ -47,7 +38,7 @@ namespace UnityEngine
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-            float halfH = orthographic ? orthographicSize : local.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfH = local.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfW = halfH * aspect;
             if (Math.Abs(halfH) < 1e-6f)
             {
@@ -64,19 +55,16 @@ namespace UnityEngine
 
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
-            float halfH = orthographic ? orthographicSize : v.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfH = v.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             Vector3 local = new Vector3((v.x - 0.5f) * 2 * halfH * aspect, (v.y - 0.5f) * 2 * halfH, v.z);
             return transform.position + transform.rotation * local;
         }
-
-        public void Render() { }
     }
 
     public class Collider : Behaviour
     {
         public bool isTrigger;
         public Vector3 center;
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
         internal virtual Vector3 LocalSize { get { return Vector3.one; } }
 
@@ -173,26 +161,13 @@ namespace UnityEngine
     public sealed class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
-        public Vector3 velocity;
     }
 
     public class Animator : Behaviour
     {
         [NonSerialized] readonly Dictionary<string, object> m_params = new Dictionary<string, object>();
-        public float speed = 1;
-        [NonSerialized] public string currentState;
 
         public void SetBool(string name, bool value) { m_params[name] = value; }
-        public void SetInteger(string name, int value) { m_params[name] = value; }
-        public void SetFloat(string name, float value) { m_params[name] = value; }
-        public void SetTrigger(string name) { m_params[name] = true; }
-        public void ResetTrigger(string name) { m_params.Remove(name); }
-        public bool GetBool(string name) { object v; return m_params.TryGetValue(name, out v) && v is bool b && b; }
-        public int GetInteger(string name) { object v; return m_params.TryGetValue(name, out v) && v is int i ? i : 0; }
-        public float GetFloat(string name) { object v; return m_params.TryGetValue(name, out v) && v is float f ? f : 0; }
-        public void Play(string state) { currentState = state; }
-        public void Play(string state, int layer, float time) { currentState = state; }
     }
 
     public sealed class AudioClip : Object
@@ -235,50 +210,20 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public float pitch = 1;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         [NonSerialized] float m_startedAt = -1;
-        [NonSerialized] float m_pausedAt = -1;
 
         public bool isPlaying
         {
             get
             {
-                if (m_startedAt < 0 || m_pausedAt >= 0 || clip == null || !isActiveAndEnabled) return false;
+                if (m_startedAt < 0 || clip == null || !isActiveAndEnabled) return false;
                 return loop || Time.unscaledTime - m_startedAt < clip.length;
             }
         }
-        public float time { get { return m_startedAt < 0 || clip == null ? 0 : (Time.unscaledTime - m_startedAt) % Math.Max(clip.length, 1e-3f); } }
 
-        void Awake()
-        {
-            if (playOnAwake && clip != null) Play();
-        }
-
-        public void Play() { m_startedAt = Time.unscaledTime; m_pausedAt = -1; }
-        public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
-        public void PlayOneShot(AudioClip c, float scale) { Debug.Log("AudioSource.PlayOneShot " + (c == null ? "null" : c.name)); }
-        public void Stop() { m_startedAt = -1; m_pausedAt = -1; }
-        public void Pause()
-        {
-            if (m_startedAt >= 0 && m_pausedAt < 0) m_pausedAt = Time.unscaledTime;
-        }
-        public void UnPause()
-        {
-            if (m_pausedAt >= 0)
-            {
-                m_startedAt += Time.unscaledTime - m_pausedAt;
-                m_pausedAt = -1;
-            }
-        }
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume = 1;
-        public static bool pause;
+        public void Play() { m_startedAt = Time.unscaledTime; }
+        public void Stop() { m_startedAt = -1; }
     }
 }
 
@@ -288,23 +233,11 @@ namespace UnityEngine.AI
     public sealed class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
-        public float angularSpeed = 120;
-        public float acceleration = 8;
         public float stoppingDistance;
-        public bool autoBraking = true;
-        public bool updateRotation = true;
-        public float radius = 0.5f;
-        public float height = 2;
         [NonSerialized] bool m_hasPath;
         [NonSerialized] Vector3 m_destination;
-        [NonSerialized] public bool isStopped;
-        [NonSerialized] Vector3 m_velocity;
 
-        public Vector3 destination { get { return m_destination; } set { SetDestination(value); } }
-        public bool hasPath { get { return m_hasPath; } }
         public bool pathPending { get { return false; } }
-        public bool isOnNavMesh { get { return isActiveAndEnabled; } }
-        public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; } }
         public float remainingDistance { get { return m_hasPath ? Vector3.Distance(Flat(transform.position), Flat(m_destination)) : 0; } }
 
         static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
@@ -321,14 +254,10 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public void ResetPath() { m_hasPath = false; m_velocity = Vector3.zero; }
-        public bool Warp(Vector3 p) { transform.position = p; m_hasPath = false; return true; }
-
         void Update()
         {
-            if (!m_hasPath || isStopped)
+            if (!m_hasPath)
             {
-                m_velocity = Vector3.zero;
                 return;
             }
             Vector3 pos = transform.position;
@@ -337,15 +266,10 @@ namespace UnityEngine.AI
             if (to.magnitude <= step)
             {
                 transform.position = new Vector3(m_destination.x, pos.y, m_destination.z);
-                m_velocity = Vector3.zero;
                 return;
             }
-            m_velocity = to.normalized * speed;
             transform.position = pos + to.normalized * step;
-            if (updateRotation)
-            {
-                transform.rotation = Quaternion.LookRotation(to);
-            }
+            transform.rotation = Quaternion.LookRotation(to);
         }
     }
 }

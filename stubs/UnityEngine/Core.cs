@@ -20,8 +20,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
-        public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
         public static float maximumDeltaTime = 1f / 3f;
         public static float timeScale = 1;
@@ -32,7 +30,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = dt;
             unscaledTime += dt;
-            realtimeSinceStartup += dt;
             deltaTime = Math.Min(dt, maximumDeltaTime) * timeScale;
             time += deltaTime;
         }
@@ -42,7 +39,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Write(message, LogType.Log); }
         public static void Log(object message, Object context) { Write(message, LogType.Log); }
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
@@ -63,15 +59,11 @@ namespace UnityEngine
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static int targetFrameRate = -1;
-        public static bool runInBackground;
-        public static readonly List<string> OpenedUrls = new List<string>();
 
         internal static string Setting(string name, string fallback)
         {
@@ -98,16 +90,9 @@ namespace UnityEngine
             }
         }
         public static string streamingAssetsPath { get { return Setting("UNITY_STREAMING_PATH", Path.Combine(GameDir, "StreamingAssets")); } }
-        public static string dataPath { get { return GameDir; } }
         internal static string resourcesPath { get { return Setting("UNITY_RESOURCES_PATH", Path.Combine(GameDir, "Resources")); } }
         /// <summary>The game's target.</summary>
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
-        public static string version { get { return "1.0"; } }
-        public static string identifier { get { return "com.station.game"; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         internal static void RaiseLog(string text, string stack, LogType type) { logMessageReceived?.Invoke(text, stack, type); }
 
@@ -123,12 +108,6 @@ namespace UnityEngine
                 Engine.Send(c, "OnApplicationQuit", null);
             }
             Debug.Log("Application.Quit");
-        }
-
-        public static void OpenURL(string url)
-        {
-            OpenedUrls.Add(url);
-            Debug.Log("Application.OpenURL " + url);
         }
     }
 
@@ -176,23 +155,12 @@ namespace UnityEngine
             File.WriteAllLines(s_file, lines);
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key, int def = 0)
         {
             string v;
             int r;
             return Values.TryGetValue(key, out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : def;
-        }
-        public static float GetFloat(string key, float def = 0)
-        {
-            string v;
-            float r;
-            return Values.TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : def;
         }
         public static string GetString(string key, string def = "")
         {
@@ -201,7 +169,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -211,28 +179,19 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>Input state for the current frame, set by the host before Engine.Step.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
         static Touch[] s_touches = new Touch[0];
         public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled = true;
 
         public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
         public static int touchCount { get { return s_touches.Length; } }
         public static Touch GetTouch(int index) { return s_touches[index]; }
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
-        public static bool GetMouseButton(int b) { return s_held.Contains(KeyCode.Mouse0 + b); }
-        public static bool GetMouseButtonDown(int b) { return s_down.Contains(KeyCode.Mouse0 + b); }
-        public static bool GetMouseButtonUp(int b) { return s_up.Contains(KeyCode.Mouse0 + b); }
 
         /// <summary>Host: the touches of the next frame.</summary>
         public static void SetTouches(params Touch[] touches)
@@ -243,14 +202,8 @@ namespace UnityEngine
         /// <summary>Host: press (true) or release (false) a key from the next frame on.</summary>
         public static void SetKey(KeyCode key, bool pressed)
         {
-            if (pressed && s_held.Add(key)) s_down.Add(key);
-            if (!pressed && s_held.Remove(key)) s_up.Add(key);
-        }
-        /// <summary>Host: forget this frame's key edges.</summary>
-        public static void EndFrame()
-        {
-            s_down.Clear();
-            s_up.Clear();
+            if (pressed) s_held.Add(key);
+            else s_held.Remove(key);
         }
     }
 
@@ -263,7 +216,6 @@ namespace UnityEngine
         }
         public static int width { get { return Part(0); } }
         public static int height { get { return Part(1); } }
-        public static int sleepTimeout;
     }
 
     public static class SystemInfo
@@ -348,23 +300,7 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        internal Type m_Type;
-        public RequireComponent(Type type) { m_Type = type; }
-    }
 }

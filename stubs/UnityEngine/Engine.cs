@@ -351,7 +351,6 @@ namespace UnityEngine
             {
                 s_fixedAccumulator -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
                 FixedStep?.Invoke();
                 ResumeCoroutines(Coroutine.Phase.Fixed);

@@ -170,7 +170,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
+                    if (!engine && !f.IsPublic)
                     {
                         continue;
                     }
@@ -296,13 +296,6 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_go = this;
             m_components.Add(c);
-            foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
-            {
-                if (GetComponent(req.m_Type) == null)
-                {
-                    AddComponent(req.m_Type);
-                }
-            }
             if (activeInHierarchy)
             {
                 Engine.Awaken(c);

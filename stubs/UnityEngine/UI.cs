@@ -293,7 +293,7 @@ namespace UnityEngine.UI
         public float minValue;
         public float maxValue = 1;
         public bool wholeNumbers;
-        [SerializeField] float m_Value;
+        float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float value
