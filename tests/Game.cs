@@ -18,12 +18,12 @@ namespace Tests
                 Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", Play.NewSave());
                 Environment.SetEnvironmentVariable("UNITY_QUIET", "1");
                 Example.Host.Start();
-                for (int i = 0; i < 600 && UnityEngine.Object.FindObjectOfType<MainMono>() == null; i++)
+                for (int i = 0; i < 600 && GameObject.Find("MainMono") == null; i++)
                 {
                     Engine.Step(Example.Host.Frame);
                 }
             }
-            return UnityEngine.Object.FindObjectOfType<MainMono>();
+            return GameObject.Find("MainMono").GetComponent<MainMono>();
         }
 
         /// <summary>Runs frames for the seconds of game time.</summary>

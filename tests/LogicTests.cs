@@ -164,7 +164,7 @@ namespace Tests
             // 2 is the nearest open way but leads nowhere; door1 is nearer still but never taken.
             GameObject g = Graph(("1,door1,2,3", 0, 0), ("door1,1,5", 5, 0), ("2,1", 5, 1), ("3,1,5", 5, 5), ("5,3,door1", 10, 0));
             Assert.Equal(new[] { "1,door1,2,3", "3,1,5", "5,3,door1" }, new FindWayPath(g.transform).GetPathWay("1", "5"));
-            foreach (GameObject go in new[] { way, ft.gameObject, g }) Object.DestroyImmediate(go);
+            foreach (GameObject go in new[] { way, ft.gameObject, g }) Object.Destroy(go);
         }
 
         [Fact]
@@ -209,8 +209,8 @@ namespace Tests
             Assert.True(dup.gameObject.activeSelf);
             Assert.Same(made, Solo.Instance);
             Assert.Equal(0, made.uninits);
-            Object.DestroyImmediate(made.gameObject);
-            Object.DestroyImmediate(dup.gameObject);
+            Object.Destroy(made.gameObject);
+            Object.Destroy(dup.gameObject);
         }
 
         [Fact]
@@ -257,7 +257,7 @@ namespace Tests
             Debug.Log("reported line");
             try { Game.Run(Example.Host.Frame); } finally { Console.SetOut(was); }
             Assert.Contains("[Reporter] Log: reported line", sw.ToString());
-            foreach (GameObject go in new[] { r, l, rl.gameObject, rep }) Object.DestroyImmediate(go);
+            foreach (GameObject go in new[] { r, l, rl.gameObject, rep }) Object.Destroy(go);
         }
 
         [Fact]

@@ -40,7 +40,6 @@ namespace UnityEngine
             public MonoBehaviour m_owner;
             public string m_method;
             public float m_due;
-            public float m_repeat;
         }
 
         // ---- objects and hierarchy ----
@@ -426,19 +425,14 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            s_invokes.Add(new InvokeCall { m_owner = owner, m_method = method, m_due = Time.time + time, m_repeat = repeat });
+            s_invokes.Add(new InvokeCall { m_owner = owner, m_method = method, m_due = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             s_invokes.RemoveAll(i => i.m_owner == owner && (method == null || i.m_method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Exists(i => i.m_owner == owner && i.m_method == method);
         }
 
         static void RunInvokes()
@@ -449,18 +443,10 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                s_invokes.Remove(call);
                 if (call.m_owner == null)
                 {
-                    s_invokes.Remove(call);
                     continue;
-                }
-                if (call.m_repeat > 0)
-                {
-                    call.m_due += call.m_repeat;
-                }
-                else
-                {
-                    s_invokes.Remove(call);
                 }
                 if (call.m_owner.m_go.activeInHierarchy)
                 {

@@ -13,21 +13,10 @@ using UnityEngine.Networking;
 
 namespace UnityEngine
 {
+    /// <summary>The game only hands a form on and adds no fields to it, so its body is empty.</summary>
     public sealed class WWWForm
     {
-        internal readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
-        public void AddField(string name, string value) { m_fields.Add(new KeyValuePair<string, string>(name, value)); }
-        public void AddField(string name, int value) { AddField(name, value.ToString()); }
-        public byte[] data { get { return Encoding.UTF8.GetBytes(Encode()); } }
-        internal string Encode()
-        {
-            List<string> parts = new List<string>();
-            foreach (KeyValuePair<string, string> f in m_fields)
-            {
-                parts.Add(Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value ?? ""));
-            }
-            return string.Join("&", parts);
-        }
+        public byte[] data { get { return new byte[0]; } }
     }
 
     public sealed class WWW : CustomYieldInstruction, IDisposable
@@ -35,7 +24,6 @@ namespace UnityEngine
         readonly UnityWebRequest m_request;
 
         public WWW(string url) { m_request = UnityWebRequest.Get(url); m_request.SendWebRequest(); }
-        public WWW(string url, WWWForm form) { m_request = UnityWebRequest.Post(url, form); m_request.SendWebRequest(); }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_request = new UnityWebRequest(url, postData == null ? "GET" : "POST");
@@ -47,7 +35,6 @@ namespace UnityEngine
 
         public override bool keepWaiting { get { return !m_request.isDone; } }
         public bool isDone { get { return m_request.isDone; } }
-        public string url { get { return m_request.url; } }
         public string error { get { return m_request.error ?? (m_request.responseCode >= 400 ? m_request.responseCode + " " : null); } }
         public byte[] bytes { get { return m_request.downloadHandler.data; } }
         public string text { get { return m_request.downloadHandler.text; } }
@@ -60,7 +47,6 @@ namespace UnityEngine
                 return t;
             }
         }
-        public AssetBundle assetBundle { get { return AssetBundle.LoadFromMemory(bytes); } }
         public void Dispose() { }
     }
 }
@@ -93,7 +79,6 @@ namespace UnityEngine.Networking
 
     public sealed class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
     public sealed class UnityWebRequest : IDisposable
@@ -107,7 +92,6 @@ namespace UnityEngine.Networking
 
         public string url { get; set; }
         public string method { get; set; }
-        public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public long responseCode { get; private set; }
@@ -116,7 +100,6 @@ namespace UnityEngine.Networking
         public bool isDone { get { return m_task != null && m_task.IsCompleted; } }
         public bool isNetworkError { get { return result == Result.ConnectionError; } }
         public bool isHttpError { get { return result == Result.ProtocolError; } }
-        public float downloadProgress { get { return isDone ? 1 : 0; } }
 
         public UnityWebRequest(string url, string method)
         {
@@ -133,14 +116,6 @@ namespace UnityEngine.Networking
         {
             UnityWebRequest r = new UnityWebRequest(url, "POST") { downloadHandler = new DownloadHandlerBuffer() };
             r.uploadHandler = new UploadHandlerRaw(form.data);
-            r.m_contentType = "application/x-www-form-urlencoded";
-            return r;
-        }
-
-        public static UnityWebRequest Post(string url, string postData)
-        {
-            UnityWebRequest r = new UnityWebRequest(url, "POST") { downloadHandler = new DownloadHandlerBuffer() };
-            r.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData));
             r.m_contentType = "application/x-www-form-urlencoded";
             return r;
         }
@@ -167,7 +142,7 @@ namespace UnityEngine.Networking
             if (downloadHandler == null) downloadHandler = new DownloadHandlerBuffer();
             string target = MapUrl(url);
             m_task = target.StartsWith("http://") || target.StartsWith("https://") ? Http(target) : Task.Run(() => ReadFile(target));
-            UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation { webRequest = this };
+            UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation();
             op.m_isDone = () => isDone;
             return op;
         }
