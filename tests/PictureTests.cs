@@ -117,7 +117,7 @@ namespace Tests
 
 			Assert.True(go.activeSelf);
 			Assert.Equal(new Vector2(3, 2), ((RectTransform)go.transform).sizeDelta);
-			AssertSize(image, go.GetComponent<Image>().sprite.texture);
+			Assert.NotNull(go.GetComponent<Image>().sprite);
 			AssertSize(image, raw.texture);
 			AssertSize(image, fromFile);
 		}

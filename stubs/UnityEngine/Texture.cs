@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine's textures and asset bundles. Texture2D keeps RGBA pixels and reads and
-// writes real PNG files (8-bit grey, RGB, RGBA and palette; all five row filters). RenderTexture is
-// blank: there is no renderer, so ReadPixels reads transparent black. An AssetBundle is a zip file
+// Stand-in for UnityEngine's textures and asset bundles. Texture2D keeps RGBA pixels and writes real
+// PNG files; a loaded PNG gives only its size (from IHDR), as nothing reads its pixels. RenderTexture
+// is blank: there is no renderer, so ReadPixels reads transparent black. An AssetBundle is a zip file
 // whose entries are laid out as the Resources folder is (Num/0.png, Panel/X.prefab.txt, ...);
 // assets are loaded by name without extension, as Resources.Load does.
 using System;
@@ -10,7 +10,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -52,13 +52,11 @@ namespace UnityEngine
         public bool LoadImage(byte[] data)
         {
             int w, h;
-            Color32[] px = Png.Decode(data, out w, out h);
-            if (px == null)
+            if (!Png.ReadSize(data, out w, out h))
             {
                 return false;
             }
             Resize(w, h);
-            m_pixels = px;
             return true;
         }
 
@@ -77,23 +75,16 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture.name };
+            return new Sprite { rect = rect, name = texture.name };
         }
     }
 
     public sealed class Material : Object
     {
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
     }
 
     public sealed class AssetBundle : Object
@@ -133,16 +124,7 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromMemory(byte[] data) { return data == null ? null : Open(data, "memory"); }
 
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            AssetBundleCreateRequest req = new AssetBundleCreateRequest();
-            req.assetBundle = LoadFromFile(path);
-            return req;
-        }
-
-        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        public Object LoadAsset(string name, Type type) { return Resources.LoadFrom(m_dir, name, type, m_cache); }
+        public T LoadAsset<T>(string name) where T : Object { return Resources.LoadFrom(m_dir, name, typeof(T), m_cache) as T; }
         public void Unload(bool unloadAllLoadedObjects)
         {
             m_cache.Clear();
@@ -194,88 +176,17 @@ namespace UnityEngine
             return o.ToArray();
         }
 
-        public static Color32[] Decode(byte[] data, out int w, out int h)
+        /// <summary>The size from the IHDR chunk; false when the data is not a PNG.</summary>
+        public static bool ReadSize(byte[] data, out int w, out int h)
         {
             w = h = 0;
-            if (data == null || data.Length < 8 || data[0] != 137 || data[1] != 80)
+            if (data == null || data.Length < 24 || data[0] != 137 || data[1] != 80 || System.Text.Encoding.ASCII.GetString(data, 12, 4) != "IHDR")
             {
-                return null;
+                return false;
             }
-            int depth = 8, type = 6;
-            byte[] palette = null, trns = null;
-            MemoryStream idat = new MemoryStream();
-            for (int i = 8; i + 8 <= data.Length;)
-            {
-                int len = ReadBig(data, i);
-                string id = System.Text.Encoding.ASCII.GetString(data, i + 4, 4);
-                int at = i + 8;
-                if (id == "IHDR")
-                {
-                    w = ReadBig(data, at);
-                    h = ReadBig(data, at + 4);
-                    depth = data[at + 8];
-                    type = data[at + 9];
-                }
-                else if (id == "PLTE") palette = Slice(data, at, len);
-                else if (id == "tRNS") trns = Slice(data, at, len);
-                else if (id == "IDAT") idat.Write(data, at, len);
-                else if (id == "IEND") break;
-                i = at + len + 4;
-            }
-            if (depth != 8)
-            {
-                return null;
-            }
-            int channels = type == 0 ? 1 : type == 2 ? 3 : type == 3 ? 1 : type == 4 ? 2 : 4;
-            int stride = w * channels;
-            MemoryStream raw = new MemoryStream();
-            idat.Position = 0;
-            using (ZLibStream zs = new ZLibStream(idat, CompressionMode.Decompress))
-            {
-                zs.CopyTo(raw);
-            }
-            byte[] r = raw.ToArray();
-            byte[] prev = new byte[stride], cur = new byte[stride];
-            Color32[] px = new Color32[w * h];
-            for (int y = 0; y < h; y++)
-            {
-                int f = r[y * (stride + 1)];
-                Array.Copy(r, y * (stride + 1) + 1, cur, 0, stride);
-                for (int x = 0; x < stride; x++)
-                {
-                    int a = x >= channels ? cur[x - channels] : 0, b = prev[x], c = x >= channels ? prev[x - channels] : 0;
-                    int add = f == 1 ? a : f == 2 ? b : f == 3 ? (a + b) / 2 : f == 4 ? Paeth(a, b, c) : 0;
-                    cur[x] = (byte)(cur[x] + add);
-                }
-                for (int x = 0; x < w; x++)
-                {
-                    int o = x * channels;
-                    Color32 col;
-                    if (type == 0) col = new Color32(cur[o], cur[o], cur[o], 255);
-                    else if (type == 4) col = new Color32(cur[o], cur[o], cur[o], cur[o + 1]);
-                    else if (type == 2) col = new Color32(cur[o], cur[o + 1], cur[o + 2], 255);
-                    else if (type == 3) col = new Color32(palette[cur[o] * 3], palette[cur[o] * 3 + 1], palette[cur[o] * 3 + 2], trns != null && cur[o] < trns.Length ? trns[cur[o]] : (byte)255);
-                    else col = new Color32(cur[o], cur[o + 1], cur[o + 2], cur[o + 3]);
-                    px[(h - 1 - y) * w + x] = col;
-                }
-                byte[] t = prev;
-                prev = cur;
-                cur = t;
-            }
-            return px;
-        }
-
-        static int Paeth(int a, int b, int c)
-        {
-            int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
-            return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
-        }
-
-        static byte[] Slice(byte[] d, int at, int len)
-        {
-            byte[] s = new byte[len];
-            Array.Copy(d, at, s, 0, len);
-            return s;
+            w = ReadBig(data, 16);
+            h = ReadBig(data, 20);
+            return true;
         }
 
         static int ReadBig(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
