@@ -13,16 +13,12 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 a);
     public delegate void UnityAction<T0, T1>(T0 a, T1 b);
-    public delegate void UnityAction<T0, T1, T2>(T0 a, T1 b, T2 c);
 
     [Serializable]
     public abstract class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> m_calls = new List<Delegate>();
 
-        public void RemoveAllListeners() { m_calls.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
-        internal int ListenerCount { get { return m_calls.Count; } }
 
         protected void Call(params object[] args)
         {
@@ -37,7 +33,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
         public void Invoke() { Call(); }
     }
 
@@ -45,7 +40,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_calls.Remove(call); }
         public void Invoke(T0 a) { Call(a); }
     }
 
@@ -53,7 +47,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { m_calls.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { m_calls.Remove(call); }
         public void Invoke(T0 a, T1 b) { Call(a, b); }
     }
 }
@@ -65,18 +58,9 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
-    public class BaseEventData
-    {
-        public EventSystem currentInputModule;
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public PointerEventData(EventSystem system) { }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int pointerId { get; set; }
     }
 
     public class EventSystem : Behaviour
@@ -97,29 +81,16 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
         public bool IsPointerOverGameObject(int pointerId) { return PointersOverUI.Contains(pointerId); }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-    }
-
-    public enum LoadSceneMode { Single, Additive }
-
     /// <summary>Scenes are builders registered by the host, in build order.</summary>
     public static class SceneManager
     {
         static readonly List<KeyValuePair<string, Action>> s_scenes = new List<KeyValuePair<string, Action>>();
-        static Scene s_active;
-
-        public static int sceneCountInBuildSettings { get { return s_scenes.Count; } }
 
         /// <summary>Host: a scene the game can load by name or index; the builder makes its objects.</summary>
         public static void Register(string name, Action build)
@@ -128,9 +99,6 @@ namespace UnityEngine.SceneManagement
             s_scenes.Add(new KeyValuePair<string, Action>(name, build));
         }
 
-        public static Scene GetActiveScene() { return s_active; }
-
-        public static void LoadScene(string name) { LoadScene(Index(name)); }
         public static void LoadScene(int index)
         {
             if (index < 0 || index >= s_scenes.Count)
@@ -150,7 +118,6 @@ namespace UnityEngine.SceneManagement
                 Engine.Building--;
                 Engine.SceneBuilding = false;
             }
-            s_active = new Scene { name = s_scenes[index].Key, buildIndex = index };
             Engine.BringNewRoots();
         }
 
@@ -212,12 +179,9 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public enum FontStyle { Normal, Bold }
-
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public virtual void SetNativeSize() { }
     }
@@ -229,8 +193,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
-        public FontStyle fontStyle;
     }
 
     public class Image : MaskableGraphic
@@ -239,7 +201,6 @@ namespace UnityEngine.UI
         public Sprite sprite;
         public Type type;
         public float fillAmount = 1;
-        public bool preserveAspect;
 
         /// <summary>The rect takes the sprite's size in pixels.</summary>
         public override void SetNativeSize()
@@ -251,7 +212,6 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
 
         public override void SetNativeSize()
         {
@@ -262,7 +222,6 @@ namespace UnityEngine.UI
     public class Selectable : Behaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         public bool IsInteractable() { return interactable && isActiveAndEnabled; }
     }
 
@@ -290,9 +249,6 @@ namespace UnityEngine.UI
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
-        public float minValue;
-        public float maxValue = 1;
-        public bool wholeNumbers;
         float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
 
@@ -301,31 +257,22 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
+                float v = Mathf.Clamp01(value);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue { get { return maxValue > minValue ? (m_Value - minValue) / (maxValue - minValue) : 0; } }
     }
 
     public class ScrollRect : Behaviour
     {
         public RectTransform content;
-        public bool horizontal = true;
-        public bool vertical = true;
-        public float verticalNormalizedPosition = 1;
-        public float horizontalNormalizedPosition;
     }
 
     public class CanvasScaler : Behaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
-        public ScaleMode uiScaleMode = ScaleMode.ScaleWithScreenSize;
         public Vector2 referenceResolution = new Vector2(720, 1280);
-        public float matchWidthOrHeight;
     }
 
 }
