@@ -7,12 +7,10 @@
 //    pose under the parent (as Instantiate(prefab, parent) does). A reused instance is posed first
 //    and activated last, so its OnEnable sees where it is; a new one is already active when made.
 //  - Despawn(instance) deactivates it, moves it back under `group` and keeps it for the next Spawn
-//    of its prefab. Despawn(instance, seconds) does so after that much scaled time, unless it was
-//    despawned (and maybe spawned again) in between.
+//    of its prefab.
 //  - Instances are only destroyed (through InstanceHandler.DestroyInstance) when the pool is.
 // Despawning something this pool did not spawn, or twice, logs a warning and does nothing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,7 +23,6 @@ namespace PathologicalGames
             public GameObject Prefab;
             public Transform Instance;
             public bool Spawned;
-            public int Serial;
         }
 
         /// <summary>The name the pool is registered under in PoolManager.Pools.</summary>
@@ -88,34 +85,9 @@ namespace PathologicalGames
             return Spawn(PrefabObject(prefab), false, Vector3.zero, Quaternion.identity, parent);
         }
 
-        public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot)
-        {
-            return Spawn(PrefabObject(prefab), true, pos, rot, null);
-        }
-
         public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)
         {
             return Spawn(PrefabObject(prefab), true, pos, rot, parent);
-        }
-
-        public Transform Spawn(GameObject prefab)
-        {
-            return Spawn(prefab, false, Vector3.zero, Quaternion.identity, null);
-        }
-
-        public Transform Spawn(GameObject prefab, Transform parent)
-        {
-            return Spawn(prefab, false, Vector3.zero, Quaternion.identity, parent);
-        }
-
-        public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot)
-        {
-            return Spawn(prefab, true, pos, rot, null);
-        }
-
-        public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot, Transform parent)
-        {
-            return Spawn(prefab, true, pos, rot, parent);
         }
 
         private static GameObject PrefabObject(Transform prefab)
@@ -159,7 +131,6 @@ namespace PathologicalGames
                 }
                 reused.localScale = prefabTransform.localScale;
                 item.Spawned = true;
-                item.Serial++;
                 reused.gameObject.SetActive(true);
                 return reused;
             }
@@ -184,7 +155,6 @@ namespace PathologicalGames
             item.Prefab = prefab;
             item.Instance = instance;
             item.Spawned = true;
-            item.Serial = 1;
             _items[instance] = item;
             if (!made.activeSelf)
             {
@@ -241,7 +211,6 @@ namespace PathologicalGames
                 return;
             }
             item.Spawned = false;
-            item.Serial++;
             instance.gameObject.SetActive(false);
             instance.SetParent(group, false);
             List<Item> list;
@@ -251,44 +220,6 @@ namespace PathologicalGames
                 _despawned[item.Prefab] = list;
             }
             list.Add(item);
-        }
-
-        /// <summary>Despawns the instance after `seconds` of scaled time, if it is still that spawn.</summary>
-        public void Despawn(Transform instance, float seconds)
-        {
-            Item item;
-            if (seconds <= 0f || ReferenceEquals(instance, null) || !_items.TryGetValue(instance, out item) || !item.Spawned)
-            {
-                Despawn(instance);
-                return;
-            }
-            StartCoroutine(DespawnLater(item, item.Serial, seconds));
-        }
-
-        private IEnumerator DespawnLater(Item item, int serial, float seconds)
-        {
-            yield return new WaitForSeconds(seconds);
-            if (item.Spawned && item.Serial == serial && item.Instance != null)
-            {
-                Despawn(item.Instance);
-            }
-        }
-
-        /// <summary>Despawns every instance this pool has out.</summary>
-        public void DespawnAll()
-        {
-            List<Transform> spawned = new List<Transform>();
-            foreach (Item item in _items.Values)
-            {
-                if (item.Spawned)
-                {
-                    spawned.Add(item.Instance);
-                }
-            }
-            foreach (Transform instance in spawned)
-            {
-                Despawn(instance);
-            }
         }
 
         /// <summary>True while the instance is out (spawned by this pool and not despawned).</summary>

@@ -25,26 +25,6 @@ namespace PathologicalGames
             }
         }
 
-        /// <summary>The number of live pools.</summary>
-        public int Count
-        {
-            get
-            {
-                DropDestroyed();
-                return _pools.Count;
-            }
-        }
-
-        /// <summary>The names of the live pools.</summary>
-        public ICollection<string> Keys
-        {
-            get
-            {
-                DropDestroyed();
-                return new List<string>(_pools.Keys);
-            }
-        }
-
         public bool ContainsKey(string poolName)
         {
             SpawnPool pool;
@@ -92,28 +72,6 @@ namespace PathologicalGames
             return pool;
         }
 
-        /// <summary>Destroys the named pool's GameObject (its instances go with it). False if missing.</summary>
-        public bool Destroy(string poolName)
-        {
-            SpawnPool pool;
-            if (!TryGetValue(poolName, out pool))
-            {
-                return false;
-            }
-            _pools.Remove(poolName);
-            Object.Destroy(pool.gameObject);
-            return true;
-        }
-
-        /// <summary>Destroys every pool.</summary>
-        public void DestroyAll()
-        {
-            foreach (string poolName in new List<string>(_pools.Keys))
-            {
-                Destroy(poolName);
-            }
-        }
-
         internal void Add(SpawnPool pool)
         {
             SpawnPool existing;
@@ -138,17 +96,6 @@ namespace PathologicalGames
             if (pool.poolName != null && _pools.TryGetValue(pool.poolName, out existing) && ReferenceEquals(existing, pool))
             {
                 _pools.Remove(pool.poolName);
-            }
-        }
-
-        private void DropDestroyed()
-        {
-            foreach (KeyValuePair<string, SpawnPool> pair in new List<KeyValuePair<string, SpawnPool>>(_pools))
-            {
-                if (pair.Value == null)
-                {
-                    _pools.Remove(pair.Key);
-                }
             }
         }
     }
