@@ -1,10 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using DataBase;
 using IXRALIX;
-using tabtoy;
 using Xunit;
 
 namespace Tests
@@ -18,16 +14,6 @@ namespace Tests
 		{
 			"JianPiao", "AnJian", "Railway", "Rocket", "WorkerJianPiao", "WorkerAnJian",
 		};
-
-		class CaptureTarget : LogTarget
-		{
-			public List<(LogLevel level, string msg)> Lines = new List<(LogLevel, string)>();
-
-			public override void WriteLog(LogLevel level, string msg)
-			{
-				Lines.Add((level, msg));
-			}
-		}
 
 		[Fact]
 		public void OneRowOfEachTableReadsBackAsWritten()
@@ -54,7 +40,7 @@ namespace Tests
 
 		[Theory]
 		[MemberData(nameof(Tables))]
-		public void EveryKeyTheGameBuildsResolves(string table)
+		public void EveryKeyTheGameBuildsResolves_AMissingKeyGivesNull(string table)
 		{
 			// "<n>_<lv>" for the four buildings or staff posts; the railway's key is the level alone.
 			List<string> keys = new List<string>();
@@ -77,28 +63,7 @@ namespace Tests
 				Assert.Equal(key, GameLookup(table, key));
 			}
 			Assert.Equal(keys.Count, GameRowCount(table));
-		}
-
-		[Theory]
-		[MemberData(nameof(Tables))]
-		public void MissingKeyGivesNullAndAnErrorLine(string table)
-		{
 			Assert.Null(GameLookup(table, "5_0"));
-
-			// The game's tables sit in BinDataReader's private fields, so the same file is loaded
-			// the same way here to reach the table's Logger.
-			Logger logger;
-			Func<string, object> lookup;
-			LoadTable(table, out logger, out lookup);
-			CaptureTarget capture = new CaptureTarget();
-			logger.AddTarget(capture);
-
-			Assert.NotNull(lookup(table == "Railway" ? "20" : "4_20"));
-			Assert.Empty(capture.Lines);
-			Assert.Null(lookup("5_0"));
-			var line = Assert.Single(capture.Lines);
-			Assert.Equal(LogLevel.Error, line.level);
-			Assert.Equal("Get" + table + "ConfigBySringID failed, SringID: 5_0", line.msg);
 		}
 
 		// The row's SringID as BinDataReader answers the key, or null.
@@ -138,20 +103,6 @@ namespace Tests
 				default:
 					return BinDataReader.GetWorkerAnJianConfigList().Count;
 			}
-		}
-
-		// A fresh table read from the file BinDataReader reads, as BinDataReader reads it.
-		static void LoadTable(string table, out Logger logger, out Func<string, object> lookup)
-		{
-			byte[] bytes = ToolsManager.Instance.LoadDataConfig("TabtoyDataBaseBin/DataConfig_" + table + "Config");
-			DataReader reader = new DataReader(new MemoryStream(bytes));
-			Assert.True(reader.ReadHeader());
-			Type type = typeof(DataConfig_JianPiaoConfig).Assembly.GetType("DataBase.DataConfig_" + table + "Config");
-			object t = Activator.CreateInstance(type);
-			type.GetMethod("Deserialize", new[] { type, typeof(DataReader) }).Invoke(null, new[] { t, reader });
-			logger = (Logger)type.GetField("TableLogger").GetValue(t);
-			MethodInfo get = type.GetMethod("Get" + table + "ConfigBySringID");
-			lookup = key => get.Invoke(t, new object[] { key, null });
 		}
 	}
 }

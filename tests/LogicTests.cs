@@ -279,7 +279,7 @@ namespace Tests
 
             try
             {
-                LGSDKCore.InitFail = "-1:no network";
+                Environment.SetEnvironmentVariable("LGSDK_INIT_FAIL", "-1:no network");
                 sdk.Init();
                 Transform quit = GameObject.Find("Canvas/Window/Panel_Quit(Clone)").transform;
                 Assert.True(quit.Find("panel_Net").gameObject.activeSelf);
@@ -289,7 +289,7 @@ namespace Tests
             }
             finally
             {
-                LGSDKCore.InitFail = null;
+                Environment.SetEnvironmentVariable("LGSDK_INIT_FAIL", null);
                 Engine.QuitRequested = false;
                 UIManager.Instance.HidePanel<Panel_Quit>();
                 Time.timeScale = 1;

@@ -164,16 +164,19 @@ namespace Tests
 		public void MissingOrDroppedBundleLoadsNeitherCallBackNorThrow()
 		{
 			Game.Start();
-			int errors = Engine.Errors.Count, called = 0;
+			int errors = 0, called = 0;
+			Application.LogCallback count = (text, stack, type) => errors += type == LogType.Exception ? 1 : 0;
+			Application.logMessageReceived += count;
 			Tools.ABLoadAnyAsync<Texture>("Num/x", t => called++);
 			Tools.ABLoadPanelAsync("Panel/None", g => called++);
 			Assert.Null(Tools.ABLoadPanel("Panel/None"));
 			Tools.ABLoadAnyAsync<Texture>("Num/1", t => called++);
 			Tools.ABH.RemoveAtAll(); // the load still in flight is no longer wanted
 			Game.Run(0.5f);
+			Application.logMessageReceived -= count;
 
 			Assert.Equal(0, called);
-			Assert.Equal(errors, Engine.Errors.Count);
+			Assert.Equal(0, errors);
 			Assert.False(Tools.CheckIsLoad(Tools.GetReadStreamingABPath() + "Num/x"));
 		}
 	}

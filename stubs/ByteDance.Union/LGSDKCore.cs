@@ -1,15 +1,12 @@
 // Stand-in for the LightGame SDK core (ByteDance.Union.LGSDKCore), the sign-in / anti-addiction
 // service; it is not rebuilt. Init answers at once (synchronously, on the caller's thread):
-//  - success with made-up device ids: DeviceID and SsID are derived from the machine name (the same
-//    on every run on this machine), InstallID from a Guid kept for the process, UserUniqueID is
-//    empty (no account is signed in);
-//  - or the failure a setting asks for: LGSDKCore.InitFail if set, else the environment variable
-//    LGSDK_INIT_FAIL, as "CODE:MESSAGE" (e.g. "-1:no network"; "CODE" alone uses "init failed").
+//  - success with device ids: DeviceID and SsID are this machine's id (SystemInfo), InstallID a Guid
+//    kept for the process, UserUniqueID is empty (no account is signed in);
+//  - or the failure the environment variable LGSDK_INIT_FAIL asks for, as "CODE:MESSAGE" (e.g.
+//    "-1:no network"; "CODE" alone uses "init failed").
 //    Code -1 is what makes SDKManager open its network dialog.
 using System;
 using System.Globalization;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine;
 
 namespace ByteDance.Union
@@ -25,20 +22,14 @@ namespace ByteDance.Union
 
     public static class LGSDKCore
     {
-        /// <summary>Name of the environment variable read when InitFail is null.</summary>
+        /// <summary>Name of the environment variable that makes Init fail.</summary>
         public const string InitFailVariable = "LGSDK_INIT_FAIL";
 
         private static readonly Guid ProcessInstall = Guid.NewGuid();
 
-        /// <summary>
-        ///     "CODE:MESSAGE" makes Init fail with that code and message; null defers to the
-        ///     LGSDK_INIT_FAIL environment variable; empty means succeed.
-        /// </summary>
-        public static string InitFail { get; set; }
-
         public static void Init(Action<LGInitSuccessInfo> success, Action<int, string> fail)
         {
-            string setting = InitFail ?? Environment.GetEnvironmentVariable(InitFailVariable);
+            string setting = Environment.GetEnvironmentVariable(InitFailVariable);
             int code;
             string message;
             if (TryParseFailure(setting, out code, out message))
@@ -52,9 +43,9 @@ namespace ByteDance.Union
             }
 
             LGInitSuccessInfo info = new LGInitSuccessInfo();
-            info.DeviceID = MachineNumber("device");
+            info.DeviceID = SystemInfo.deviceUniqueIdentifier;
             info.InstallID = ProcessInstall.ToString("N");
-            info.SsID = MachineGuid("ss").ToString();
+            info.SsID = SystemInfo.deviceUniqueIdentifier;
             info.UserUniqueID = "";
             if (success != null)
             {
@@ -79,23 +70,6 @@ namespace ByteDance.Union
             }
             message = colon >= 0 ? setting.Substring(colon + 1).Trim() : "init failed";
             return true;
-        }
-
-        private static byte[] MachineHash(string salt)
-        {
-            return MD5.HashData(Encoding.UTF8.GetBytes(salt + "|" + Environment.MachineName + "|" + Environment.UserName));
-        }
-
-        /// <summary>A 16-digit decimal id, the same for every run on this machine.</summary>
-        private static string MachineNumber(string salt)
-        {
-            ulong value = BitConverter.ToUInt64(MachineHash(salt), 0);
-            return (1000000000000000UL + value % 9000000000000000UL).ToString(CultureInfo.InvariantCulture);
-        }
-
-        private static Guid MachineGuid(string salt)
-        {
-            return new Guid(MachineHash(salt));
         }
     }
 }

@@ -3,17 +3,12 @@
 //
 // Fields the scene sets (prefab/scene text: `| DOTweenPath wps=x,y,z;x,y,z;... duration=8 ...`):
 //   wps          List<Vector3>  the waypoints after the start point. The start point is where the
-//                               object is when the path first runs (world position, or local
-//                               position when isLocal).
+//                               object is (world position) when the path first runs.
 //   duration     float          seconds for the whole path (default 1).
 //   easeType     Ease           applied to the progress along the whole path (default OutQuad;
 //                               Linear gives a steady speed). Progress is clamped to 0..1.
-//   loops        int            runs of the path, -1 for endless; each run starts over (default 1).
-//   isLocal      bool           waypoints are local positions (default false: world).
 //   relative     bool           waypoints are offsets from the start point (default false).
 //   isClosedPath bool           adds a last segment back to the start point (default false).
-//   orientType   OrientType     ToPath turns the object to face along the segment it is on
-//                               (rotation, or local rotation when isLocal); None leaves it (default).
 //   autoPlay     bool           start moving when the component wakes (default true); false waits
 //                               for DOPlay or DORestart.
 //   autoKill     bool           kill the path when it completes (default true); a killed path no
@@ -29,15 +24,6 @@ using UnityEngine.Events;
 namespace DG.Tweening
 {
     /// <summary>
-    /// How a DOTweenPath turns its object.
-    /// </summary>
-    public enum OrientType
-    {
-        None,
-        ToPath
-    }
-
-    /// <summary>
     /// Moves its transform along waypoints; see the file header for the scene fields.
     /// </summary>
     public class DOTweenPath : MonoBehaviour
@@ -45,11 +31,8 @@ namespace DG.Tweening
         public List<Vector3> wps = new List<Vector3>();
         public float duration = 1f;
         public Ease easeType = Ease.OutQuad;
-        public int loops = 1;
-        public bool isLocal;
         public bool relative;
         public bool isClosedPath;
-        public OrientType orientType = OrientType.None;
         public bool autoPlay = true;
         public bool autoKill = true;
         public UnityEvent onComplete = new UnityEvent();
@@ -124,7 +107,6 @@ namespace DG.Tweening
             Transform tr = transform;
             m_tween = new Tweener(tr, duration, BuildPath, MoveTo);
             m_tween.ease = easeType;
-            m_tween.loops = loops == 0 ? 1 : loops;
             // The component decides on kill itself, reading autoKill when the path completes.
             m_tween.autoKill = false;
             m_tween.onComplete = OnPathComplete;
@@ -153,7 +135,7 @@ namespace DG.Tweening
         /// </summary>
         void BuildPath()
         {
-            Vector3 start = isLocal ? transform.localPosition : transform.position;
+            Vector3 start = transform.position;
             List<Vector3> points = new List<Vector3>();
             points.Add(start);
             if (wps != null)
@@ -213,66 +195,7 @@ namespace DG.Tweening
                     pos = m_points[m_points.Length - 1];
                 }
             }
-            if (isLocal)
-            {
-                transform.localPosition = pos;
-            }
-            else
-            {
-                transform.position = pos;
-            }
-            if (orientType == OrientType.ToPath && segment > 0)
-            {
-                Face(SegmentDirection(segment));
-            }
-        }
-
-        /// <summary>
-        /// Direction of the given segment, or of the nearest earlier one with length.
-        /// </summary>
-        Vector3 SegmentDirection(int segment)
-        {
-            for (int s = segment; s > 0; s--)
-            {
-                Vector3 d = m_points[s] - m_points[s - 1];
-                if (d.magnitude > 1e-5f)
-                {
-                    return d;
-                }
-            }
-            return Vector3.zero;
-        }
-
-        /// <summary>
-        /// Turns the object so its forward (z) axis points along d, with no roll.
-        /// </summary>
-        void Face(Vector3 d)
-        {
-            float len = d.magnitude;
-            if (len <= 1e-5f)
-            {
-                return;
-            }
-            float yaw = MathF.Atan2(d.x, d.z) * 180f / MathF.PI;
-            float sin = d.y / len;
-            if (sin > 1f)
-            {
-                sin = 1f;
-            }
-            if (sin < -1f)
-            {
-                sin = -1f;
-            }
-            float pitch = -MathF.Asin(sin) * 180f / MathF.PI;
-            Vector3 euler = new Vector3(pitch, yaw, 0f);
-            if (isLocal)
-            {
-                transform.localEulerAngles = euler;
-            }
-            else
-            {
-                transform.eulerAngles = euler;
-            }
+            transform.position = pos;
         }
     }
 }

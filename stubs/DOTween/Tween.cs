@@ -37,10 +37,6 @@ namespace DG.Tweening
         internal Ease ease = DOTween.DefaultEase;
         internal bool isIndependentUpdate;
         internal bool autoKill = true;
-        /// <summary>
-        /// Number of times the tween runs; -1 repeats forever. Each repeat starts over.
-        /// </summary>
-        internal int loops = 1;
         internal TweenCallback onComplete;
 
         internal bool active = true;
@@ -48,7 +44,6 @@ namespace DG.Tweening
         internal bool complete;
         internal bool started;
         internal float elapsed;
-        internal int completedLoops;
 
         internal Tween()
         {
@@ -83,7 +78,6 @@ namespace DG.Tweening
                 return;
             }
             elapsed = 0f;
-            completedLoops = 0;
             complete = false;
             playing = true;
             if (started)
@@ -160,21 +154,10 @@ namespace DG.Tweening
             }
 
             elapsed += deltaTime;
-            if (duration <= 0f)
+            if (elapsed >= duration)
             {
-                completedLoops = loops < 0 ? completedLoops + 1 : loops;
                 Finish();
                 return;
-            }
-            while (elapsed >= duration)
-            {
-                completedLoops++;
-                if (loops >= 0 && completedLoops >= loops)
-                {
-                    Finish();
-                    return;
-                }
-                elapsed -= duration;
             }
             ApplySafe(EaseCurve.Evaluate(ease, elapsed / duration));
         }

@@ -2,7 +2,7 @@
 // Engine.Step(dt) advances Time, runs FixedUpdate and the trigger checks on fixed steps, then Start,
 // Update, Invoke calls, coroutines, LateUpdate, OnGUI and end-of-frame coroutines, and finally the
 // objects destroyed during the frame. Messages are found by name on any visibility and base class;
-// an exception in one is logged (and kept in Engine.Errors) and the frame goes on, as in Unity.
+// an exception in one is logged and the frame goes on, as in Unity.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +15,6 @@ namespace UnityEngine
         /// <summary>While above zero, new objects are built outside the scene (prefabs, scenes being loaded).</summary>
         public static int Building;
         internal static bool SceneBuilding;
-        public static readonly List<Exception> Errors = new List<Exception>();
         /// <summary>Set by Application.Quit.</summary>
         public static bool QuitRequested;
         /// <summary>Called after each fixed step's FixedUpdate messages (the physics step).</summary>
@@ -322,7 +321,6 @@ namespace UnityEngine
 
         internal static void Report(Exception ex)
         {
-            Errors.Add(ex);
             Debug.LogException(ex);
         }
 
