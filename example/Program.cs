@@ -112,7 +112,7 @@ namespace Example
                     Touch(ui, new Touch { fingerId = 0, position = a, phase = TouchPhase.Began });
                     for (int i = 1; i <= 15; i++)
                     {
-                        Touch(ui, new Touch { fingerId = 0, position = Vector2.Lerp(a, b, i / 15f), deltaPosition = (b - a) / 15f, phase = TouchPhase.Moved });
+                        Touch(ui, new Touch { fingerId = 0, position = Vector2.Lerp(a, b, i / 15f), phase = TouchPhase.Moved });
                     }
                     Touch(ui, new Touch { fingerId = 0, position = b, phase = TouchPhase.Ended });
                     Release();

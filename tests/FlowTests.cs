@@ -150,7 +150,7 @@ namespace Tests
                 foreach (SinglePeopleCtrl p in people)
                 {
                     Assert.Equal(BuildingState.noWork, rocket.buildingState);
-                    rocket.SendMessage("OnTriggerEnter", p.m_Obj.AddComponent<BoxCollider>());
+                    rocket.gameObject.SendMessage("OnTriggerEnter", p.m_Obj.AddComponent<BoxCollider>());
                 }
                 Assert.Equal((BuildingState.work, "<color=green>飞行中</color>"), (rocket.buildingState, rocket.txtInfo.text));
                 long seat = BinDataReader.GetRocketConfigData("1_" + data.AllBuildingLvList[3][0]).PeoplePrice;
