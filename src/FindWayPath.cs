@@ -80,9 +80,13 @@ public class FindWayPath
         way.Add(startNode.name); //添加起点
         List<string> ways = new List<string>();//寻路路端
         Node endNode =  GetNodeInPath(_end);
-        // Fills way between the start and end names added around this call.
+        // Fills way between the start and end names added around this call; a search that finds
+        // no route empties way, and the end is not added.
         BStartFind(_start, _end, startNode.pos, endNode.pos, way, ways, 0);
-        way.Add(endNode.name); //添加终点
+        if (way.Count > 0)
+        {
+            way.Add(endNode.name); //添加终点
+        }
 
         return way;
     }
@@ -97,6 +101,7 @@ public class FindWayPath
         if (_move > 1000)
         {
             Debug.LogError("此次寻路路径超过1000错误");
+            _path.Clear();
             return;
         }
 
@@ -147,6 +152,11 @@ public class FindWayPath
             // With no usable neighbour, this node is marked dead and the search backs up one step.
             _aPath.Add(start.name);
             _path.Remove(start.name);
+            // Backing out of the start node leaves no route.
+            if (_path.Count == 0)
+            {
+                return;
+            }
             // Route entries hold full names, so the key is the part before the first comma.
             BStartFind(_path[_path.Count - 1].Split(',')[0], _end, _sPos, _ePos, _path, _aPath, _move);
         }

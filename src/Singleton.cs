@@ -13,8 +13,8 @@ public abstract class Singleton<T> where T : Singleton<T>, new()
     {
         get
         {
-            // Every access takes the lock, so only one T is ever created across threads and Init
-            // runs once.
+            // Every access takes the lock, so only one T at a time is created across threads and
+            // Init runs once for it; after Dispose the next access makes a new one.
             lock (_sysLock)
             {
                 if (_instance == null)
@@ -31,6 +31,10 @@ public abstract class Singleton<T> where T : Singleton<T>, new()
     public virtual void Dispose()
     {
         UnInit();
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 
 }

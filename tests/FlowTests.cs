@@ -110,7 +110,9 @@ namespace Tests
                 train.GetOnCar(new SinglePeopleCtrl());
                 Assert.Empty(train.carPeopleList);
 
-                train.carState = State.wait;
+                // The station's upgrade opens a locked train for boarding.
+                train.carState = State.locking;
+                MainManager.Instance.RailwayUpModel();
                 Assert.True(MainManager.Instance.CheckGetOnCar(new SinglePeopleCtrl()));
                 Assert.Single(train.carPeopleList);
                 train.carPeopleList = Dummies(train.MaxPeopleCount);

@@ -164,7 +164,11 @@ namespace Tests
             // 2 is the nearest open way but leads nowhere; door1 is nearer still but never taken.
             GameObject g = Graph(("1,door1,2,3", 0, 0), ("door1,1,5", 5, 0), ("2,1", 5, 1), ("3,1,5", 5, 5), ("5,3,door1", 10, 0));
             Assert.Equal(new[] { "1,door1,2,3", "3,1,5", "5,3,door1" }, new FindWayPath(g.transform).GetPathWay("1", "5"));
-            foreach (GameObject go in new[] { way, ft.gameObject, g }) Object.Destroy(go);
+
+            // 5 is out of reach: the search backs out of the start and gives no route.
+            GameObject cut = Graph(("1,2", 0, 0), ("2,1", 5, 0), ("5,6", 10, 0), ("6,5", 15, 0));
+            Assert.Empty(new FindWayPath(cut.transform).GetPathWay("1", "5"));
+            foreach (GameObject go in new[] { way, ft.gameObject, g, cut }) Object.Destroy(go);
         }
 
         [Fact]

@@ -19,9 +19,9 @@ namespace Tests
 		// and ResetAtAll/Resurgence drop (pending delays) is put back.
 		static void Rejoin()
 		{
-			foreach (object h in new object[] { MM.ABH, MM.APH, MM.ATH })
+			foreach (object h in new object[] { MM.ABH, MM.APH, MM.ATH, typeof(MainManager).GetField("Mph", Private).GetValue(MM) })
 			{
-				MethodInfo m = h.GetType().GetMethod(h is AllBuildingHandle ? "__Update" : "__Updata", Private);
+				MethodInfo m = h.GetType().GetMethod(h is AllPeopleHandle || h is AllTipsHandle ? "__Updata" : "__Update", Private);
 				MM.RegisterUpdate((Action)m.CreateDelegate(typeof(Action), h));
 			}
 		}

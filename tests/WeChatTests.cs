@@ -81,16 +81,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void NothingListeningLogsTheErrorAndDoesNotCallBack()
+		public void NothingListeningLogsTheErrorAndAnswersNull()
 		{
 			Serve(WeChatServer.DefaultKey);
 			m_server.Stop();
-			bool called = false;
-			WeChatSingleton.Instance.WeChatLogin("42", w => called = true);
-			StepUntil(() => m_logs.Contains("Cannot connect to destination host"));
-			Engine.Step(1f / 30);
+			Assert.Null(Answer(cb => WeChatSingleton.Instance.WeChatLogin("42", cb)));
 			Assert.Contains("Cannot connect to destination host", m_logs);
-			Assert.False(called);
+			Assert.Null(Answer(cb => WeChatSingleton.Instance.WeChatTakeBonus(42, 30, true, cb)));
 		}
 
 		[Fact]

@@ -128,7 +128,7 @@ namespace IXRALIX
             // does not break the loop.
             var values = Enumerable.ToArray(usePeopleDic.Values);
 
-            for (int i = 0; i < usePeopleDic.Count; i++)
+            for (int i = 0; i < values.Length; i++)
             {
                 values[i].Updata();
             }

@@ -21,8 +21,7 @@ namespace IXRALIX
         #region 循环音效
 
         /// <summary>
-        /// Starts at 0, not -1, so before any looped play, StopIndex(0) stops audioFrLoop and
-        /// returns.
+        /// -1 means no looped sound is active.
         /// </summary>
         private int CurIndexLoop;
 
@@ -123,6 +122,7 @@ namespace IXRALIX
             audioFrLoop = Com.m_auFrontLoop;
             __ResetIndex();
             CurBgIndex = -1;
+            CurIndexLoop = -1;
             // gameData is read by both play methods, so they throw NullReferenceException if
             // called before Init.
             gameData = MainManager.Instance.GetGameData();
@@ -307,13 +307,18 @@ namespace IXRALIX
                 {
                     for (var i = 0; i < m_listAudioNew.Count; i++)
                     {
-                        // Replays every pooled source with its last clip, including one-shots that
-                        // had already finished.
-                        m_listAudioNew[i].Play();
+                        // Only sources still holding an index play again; switching off clears them.
+                        if (m_listCurIndex[i] != -1)
+                        {
+                            m_listAudioNew[i].Play();
+                        }
                     }
                 }
 
-                audioFrLoop.Play();
+                if (CurIndexLoop != -1)
+                {
+                    audioFrLoop.Play();
+                }
             }
             else
             {

@@ -13,6 +13,7 @@ namespace IXRALIX
         bool m_isMoveing;
         MainMono Com;
         Tweener tweener;
+        Tweener tweenerRota;
         Vector3 m_v3TargetPos;
         public CameraHandle()
         {
@@ -100,14 +101,14 @@ namespace IXRALIX
             }
         }
         /// <summary>
-        /// Forces the position at once: the tracked tween is paused and forgotten so its OnComplete
-        /// never clears the flag, which is why m_isMoveing is reset here by hand.
+        /// Forces the position at once: the tracked tween is killed so its OnComplete never clears
+        /// the flag, which is why m_isMoveing is reset here by hand.
         /// </summary>
         void __SetMandatoryCamera(Vector3 pos)
         {
             if (tweener != null)
             {
-                tweener.Pause();
+                tweener.Kill();
                 tweener = null;
             }
             m_isMoveing = false;
@@ -117,8 +118,13 @@ namespace IXRALIX
         {
             if (tweener != null)
             {
-                tweener.Pause();
+                tweener.Kill();
                 tweener = null;
+            }
+            if (tweenerRota != null)
+            {
+                tweenerRota.Kill();
+                tweenerRota = null;
             }
             m_isMoveing = false;
             m_camMain.transform.rotation = Quaternion.Euler(rota);
@@ -127,7 +133,7 @@ namespace IXRALIX
         {
             if (tweener != null)
             {
-                tweener.Pause();
+                tweener.Kill();
                 tweener = null;
             }
             m_isMoveing = false;
@@ -139,8 +145,8 @@ namespace IXRALIX
             m_camMain.transform.rotation = Quaternion.Euler(Vector3.zero);
         }
         /// <summary>
-        /// Only the move tween is stored in tweener, so the mandatory setters pause the move but
-        /// leave the rotation tween running.
+        /// The move tween is kept in tweener and the rotation tween in tweenerRota, so the
+        /// mandatory setters can kill them.
         /// </summary>
         void __AnimSetToPos(Vector3 pos, float time, Vector3 rota, Action callback = null)
         {
@@ -184,13 +190,13 @@ namespace IXRALIX
                         callback();
                     }
                 });
-                m_camMain.transform.DORotate(rota, time);
+                tweenerRota = m_camMain.transform.DORotate(rota, time);
             }
 
         }
 
         /// <summary>
-        /// The callback runs only when the tween completes; a pause from the mandatory setters
+        /// The callback runs only when the tween completes; a kill from the mandatory setters
         /// means it is never called.
         /// </summary>
         void __DoTweenMove(Vector3 pos, float time, Action callback = null)

@@ -743,7 +743,7 @@ namespace IXRALIX {
             switch (Application.platform)
             {
                 case RuntimePlatform.Android:
-                    return "file:///" + Application.persistentDataPath + "/Android/";
+                    return "file://" + Application.persistentDataPath + "/Android/";
 
                 case RuntimePlatform.IPhonePlayer:
                     return "file://" + Application.persistentDataPath + "/IOS/";

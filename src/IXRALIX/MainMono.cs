@@ -72,9 +72,9 @@ namespace IXRALIX {
 
         void Update()
         {
-            // GetKey stays true on every frame the key is held, so ShowPanel is called on each of
-            // those frames. On Android, Escape is the back button.
-            if (Input.GetKey( KeyCode.Escape ))
+            // GetKeyDown is true on the frame the key goes down only, so a held key shows the panel
+            // once. On Android, Escape is the back button.
+            if (Input.GetKeyDown( KeyCode.Escape ))
             {
                 UIManager.Instance.ShowPanel<Panel_Quit>( panelLevel.Normal ).ChoosePanel( false );
             }
@@ -305,6 +305,7 @@ namespace IXRALIX {
             {
                 button.gameObject.SetActive(true);
             }
+            targetFile.Dispose();
         }
 
 
@@ -332,6 +333,7 @@ namespace IXRALIX {
                 }
                 callback(asset);
             }
+            bundle.Dispose();
         }
     }
 }

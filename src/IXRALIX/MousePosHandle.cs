@@ -67,9 +67,11 @@ namespace IXRALIX
 				{
 					return;
 				}
-				if (Input.GetTouch(0).phase == TouchPhase.Began)
+				// A finger left from a pinch starts its drag where it is, and the pinch ends.
+				if (Input.GetTouch(0).phase == TouchPhase.Began || last != -1)
 				{
 					pos1 = Input.GetTouch(0).position;
+					last = -1;
 				}
 				if (Input.GetTouch(0).phase == TouchPhase.Moved)
 				{
@@ -138,7 +140,7 @@ namespace IXRALIX
 
 		void __RemoveAtAll()
 		{
-
+			MainManager.Instance.UnregisterUpdate(__Update);
 		}
 	}
 }

@@ -66,9 +66,9 @@ namespace IXRALIX
             this.v3Start = transform.position;
             this.quaternion = transform.rotation;
             txtInfo = txt;
-            CarReset();
             // PosCount is read from config keyed by the level alone, so the key is "3" at level 3.
             MaxPeopleCount = BinDataReader.GetRailwayConfigData(Lv.ToString()).PosCount;
+            CarReset();
         }
 
         public void UpdateModeData(int lv, bool tx = false)
@@ -212,12 +212,14 @@ namespace IXRALIX
         private void ModelUp(bool tx)
         {
             this.isLvUp = false;
+            // A rebuilt train boards again, also the first time after it is unlocked.
+            this.carState = State.wait;
             // The path list is rebuilt from scratch, and the head path is always first.
             tweenPathList = new List<DOTweenPath>();
             DOTweenPath path = GetComponent<DOTweenPath>();
             path.autoKill = false;
-            // A listener is added on every rebuild, so after several upgrades OnCompletePath can
-            // fire more than once per trip.
+            // The listener is taken off before it is added, so OnCompletePath fires once per trip.
+            path.onComplete.RemoveListener(OnCompletePath);
             path.onComplete.AddListener(OnCompletePath);
             tweenPathList.Add(path);
 

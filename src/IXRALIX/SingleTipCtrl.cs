@@ -20,6 +20,7 @@ namespace IXRALIX
         float m_Time;
         Vector3 offect;
         float up;
+        strDelay delay;
 
         Text txtWord;
         Text txtCoin;
@@ -135,7 +136,7 @@ namespace IXRALIX
             // Reset so a reused coin tip starts at its offset instead of where it last stopped.
             up = 0;
             // A tip can also be recycled earlier in __Updata, when its target goes inactive.
-            ToolsManager.Instance.DelayCall(m_Time, __Recycle);
+            delay = ToolsManager.Instance.DelayCall(m_Time, __Recycle);
         }
 
         private void __Updata()
@@ -206,9 +207,10 @@ namespace IXRALIX
         private void __Recycle()
         {
             // Pooling only happens while the object is active. The delayed call and the
-            // inactive-target path cannot both add it.
+            // inactive-target path cannot both add it, and an early recycle cancels the delay.
             if (m_Obj.activeInHierarchy)
             {
+                ToolsManager.Instance.RemoveDelay(delay);
                 m_Obj.SetActive(false);
                 MainManager.Instance.IntoTipPool(this);
             }

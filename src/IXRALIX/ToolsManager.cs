@@ -261,7 +261,7 @@ namespace IXRALIX
 
         public GameObject ResourcesLoad ( string str )
         {
-            return __ResourcesLoad ( str , Vector3 . zero , new Quaternion ( 0 , 0 , 0 , 0 ) , null ) ;
+            return __ResourcesLoad ( str , Vector3 . zero , Quaternion . identity , null ) ;
         }
 
         public Texture ResourcesLoadTexture ( string str  )
@@ -597,7 +597,7 @@ namespace IXRALIX
                 case RuntimePlatform.Android:
                     // Prefixed as file URLs for URL-based loaders, except on Windows. Unlisted
                     // platforms get null.
-                    return "file:///"+Application.persistentDataPath + "/Android/";
+                    return "file://"+Application.persistentDataPath + "/Android/";
                 case RuntimePlatform.IPhonePlayer:
                     return "file://" + Application.persistentDataPath + "/IOS/";
                 case RuntimePlatform.OSXEditor:

@@ -44,6 +44,7 @@ namespace Network
                 if (www.error != null || www.isNetworkError )
                 {
                     Debug.Log(www.error);
+                    callback?.Invoke(null);
                 }
                 else if (www.responseCode == 200)
                 {
@@ -53,7 +54,7 @@ namespace Network
                 else
                 {
                     Debug.LogError("状态编号:" + www.responseCode + "返回内容:" + www.downloadHandler.text);
-                    callback?.Invoke(m_info);
+                    callback?.Invoke(www.downloadHandler.text);
                 }
             }
         }
@@ -63,9 +64,10 @@ namespace Network
             using (UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequest.Post(url, form))
             {
                 yield return www.SendWebRequest();
-                if (www.isNetworkError || www.isNetworkError)
+                if (www.isNetworkError || www.isHttpError)
                 {
                     Debug.Log(www.error);
+                    callback?.Invoke(null);
                     yield return www.error;
                 }
                 else if (www.responseCode == 200)
@@ -94,11 +96,13 @@ namespace Network
             if (_request.isHttpError || _request.isNetworkError)
             {
                 Debug.LogError(_request.error);
+                callback?.Invoke(null);
             }
             else
             {
                 callback?.Invoke(_request.downloadHandler.text);
             }
+            _request.Dispose();
         }
 
         IEnumerator CallPost()

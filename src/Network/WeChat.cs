@@ -172,12 +172,12 @@ namespace Network
 
         private WeChatStruct __WeChatCallBackHandle(string str)
         {
-            return JsonMapper.ToObject<WeChatStruct>(str);
+            return str == null ? null : JsonMapper.ToObject<WeChatStruct>(str);
         }
 
         private WeChatStruct __WeChatLoginCallBackHandle(string str)
         {
-            WeChatStruct _w = JsonMapper.ToObject<WeChatStruct>(str);
+            WeChatStruct _w = str == null ? null : JsonMapper.ToObject<WeChatStruct>(str);
             if (_w != null)
             {
                 if (_w.code == 0)
@@ -206,7 +206,7 @@ namespace Network
 
         private WeChatStruct __WeChatTakeBonusCallBackHandle(string str)
         {
-            WeChatStruct _w = JsonMapper.ToObject<WeChatStruct>(str);
+            WeChatStruct _w = str == null ? null : JsonMapper.ToObject<WeChatStruct>(str);
             if (_w != null)
             {
                 if (_w.code == 0)

@@ -113,7 +113,7 @@ namespace DG.Tweening
         /// <summary>
         /// Stops the tween for good and drops it from the update list; OnComplete is not called.
         /// </summary>
-        internal void Kill()
+        public void Kill()
         {
             if (!active)
             {

@@ -183,14 +183,15 @@ namespace UnityEngine
     /// <summary>Input state for the current frame, set by the host before Engine.Step.</summary>
     public static class Input
     {
-        static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
+        static readonly Dictionary<KeyCode, int> s_held = new Dictionary<KeyCode, int>();
         static Touch[] s_touches = new Touch[0];
         public static Vector3 mousePosition { get; set; }
 
         public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
         public static int touchCount { get { return s_touches.Length; } }
         public static Touch GetTouch(int index) { return s_touches[index]; }
-        public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
+        /// <summary>True on the first frame a key is held.</summary>
+        public static bool GetKeyDown(KeyCode key) { int frame; return s_held.TryGetValue(key, out frame) && frame == Time.frameCount; }
 
         /// <summary>Host: the touches of the next frame.</summary>
         public static void SetTouches(params Touch[] touches)
@@ -201,7 +202,7 @@ namespace UnityEngine
         /// <summary>Host: press (true) or release (false) a key from the next frame on.</summary>
         public static void SetKey(KeyCode key, bool pressed)
         {
-            if (pressed) s_held.Add(key);
+            if (pressed) s_held.TryAdd(key, Time.frameCount + 1);
             else s_held.Remove(key);
         }
     }
