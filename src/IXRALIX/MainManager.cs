@@ -477,7 +477,7 @@ namespace IXRALIX {
         /// </summary>
         public void ShowJianPiaoPanel()
         {
-            ToolsManager.Instance.PlayAudio(0, false);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn, false);
             UIManager.Instance.ShowPanel<Panel_JianPiao>(panelLevel.Normal);
             ToolsManager.Instance.SetAnimCamera(new Vector3(0.615689f, 21.5f, -39.42611f), 0.5f,null);
             ToolsManager.Instance.SetFieldOfView(60f, 0.5f);
@@ -485,7 +485,7 @@ namespace IXRALIX {
 
         public void ShowAnJianPanel()
         {
-            ToolsManager.Instance.PlayAudio(0, false);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn, false);
             UIManager.Instance.ShowPanel<Panel_AnJian>(panelLevel.Normal);
             ToolsManager.Instance.SetAnimCamera(new Vector3(17.6f, 21.5f, -24.5f), 0.5f, null);
             ToolsManager.Instance.SetFieldOfView(60f, 0.5f);
@@ -493,14 +493,14 @@ namespace IXRALIX {
 
         public void ShowRailwayPanel()
         {
-            ToolsManager.Instance.PlayAudio(0, false);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn, false);
             UIManager.Instance.ShowPanel<Panel_Railway>(panelLevel.Normal);
             ToolsManager.Instance.SetAnimCamera(new Vector3(21.1f, 21.5f, -14.4f), 0.5f, null);
             ToolsManager.Instance.SetFieldOfView(60f, 0.5f);
         }
         public void ShowRocketPanel()
         {
-            ToolsManager.Instance.PlayAudio(0, false);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn, false);
             UIManager.Instance.ShowPanel<Panel_Rocket>(panelLevel.Normal);
             ToolsManager.Instance.SetAnimCamera(new Vector3(18.11748f, 21.5f, 1.961212f), 0.5f, null);
             ToolsManager.Instance.SetFieldOfView(60f, 0.5f);

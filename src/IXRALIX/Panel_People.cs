@@ -129,12 +129,12 @@ namespace IXRALIX
             // OpenPanel, which plays no sound.
             btnJPPeople.onClick.AddListener(() =>
             {
-                ToolsManager.Instance.PlayAudio(0);
+                ToolsManager.Instance.PlayAudio(AudioConst.btn);
                 __BtnJPPeopleClick();
             });
             btnAJPeople.onClick.AddListener(() =>
             {
-                ToolsManager.Instance.PlayAudio(0);
+                ToolsManager.Instance.PlayAudio(AudioConst.btn);
                 __BtnAJPeopleClick();
             });
 
@@ -305,7 +305,7 @@ namespace IXRALIX
 
         void __BtnCloseClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
             UIManager.Instance.HidePanel<Panel_People>();
         }
 
@@ -329,7 +329,7 @@ namespace IXRALIX
             long price = BinDataReader.GetWorkerJianPiaoConfigData(GetStringId_JianPiao(id)).UpPrice;
             if (gameData.Coin >= price)
             {
-                ToolsManager.Instance.PlayAudio(3);
+                ToolsManager.Instance.PlayAudio(AudioConst.upLv);
                 // Coins are spent and the level raised before saving, so the saved data already
                 // holds the new level when the model is updated.
                 gameData.Coin -= price;
@@ -339,7 +339,7 @@ namespace IXRALIX
             }
             else
             {
-                ToolsManager.Instance.PlayAudio(4);
+                ToolsManager.Instance.PlayAudio(AudioConst.tips);
                 ToolsManager.Instance.ShowTipsEffect("TipsItem", Vector3.zero, Const.tipList[0]);
             }
             // The panel refreshes on both success and failure.
@@ -360,7 +360,7 @@ namespace IXRALIX
             long price = BinDataReader.GetWorkerAnJianConfigData(GetStringId_AnJian(id)).UpPrice;
             if (gameData.Coin >= price)
             {
-                ToolsManager.Instance.PlayAudio(3);
+                ToolsManager.Instance.PlayAudio(AudioConst.upLv);
                 gameData.Coin -= price;
                 gameData.AnJianPeopleLvList[id]++;
                 MainManager.Instance.SaveGameData();
@@ -368,7 +368,7 @@ namespace IXRALIX
             }
             else
             {
-                ToolsManager.Instance.PlayAudio(4);
+                ToolsManager.Instance.PlayAudio(AudioConst.tips);
                 ToolsManager.Instance.ShowTipsEffect("TipsItem", Vector3.zero, Const.tipList[0]);
             }
             __UpdataUI();

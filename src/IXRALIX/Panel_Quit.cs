@@ -66,14 +66,14 @@ namespace IXRALIX
         /// </summary>
         void __QuitClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
             Application.Quit();
         }
 
 
         void __CloseClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
             UIManager.Instance.HidePanel<Panel_Quit>();
             // The panel is hidden first and time resumed after. Both steps belong together.
             Time.timeScale = 1;

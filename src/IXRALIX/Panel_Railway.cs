@@ -135,7 +135,7 @@ namespace IXRALIX
 
         void __BtnCloseClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
             UIManager.Instance.HidePanel<Panel_Railway>();
         }
 
@@ -148,7 +148,7 @@ namespace IXRALIX
 
             if (gameData.Coin >= price)
             {
-                ToolsManager.Instance.PlayAudio(3);
+                ToolsManager.Instance.PlayAudio(AudioConst.upLv);
                 gameData.Coin -= price;
                 gameData.AllBuildingLvList[2][0]++;
                 MainManager.Instance.SaveGameData();
@@ -160,7 +160,7 @@ namespace IXRALIX
             }
             else
             {
-                ToolsManager.Instance.PlayAudio(4);
+                ToolsManager.Instance.PlayAudio(AudioConst.tips);
                 Debug.Log("金币不足 无法升级建筑");
                 ToolsManager.Instance.ShowTipsEffect("TipsItem", Vector3.zero, Const.tipList[0]);
             }

@@ -138,7 +138,7 @@ namespace IXRALIX
 
         void __BtnCloseClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
             UIManager.Instance.HidePanel<Panel_Rocket>();
         }
 
@@ -160,7 +160,7 @@ namespace IXRALIX
             long price = BinDataReader.GetRocketConfigData(GetStringId(id)).UpPrice;
             if (gameData.Coin >= price)
             {
-                ToolsManager.Instance.PlayAudio(3);
+                ToolsManager.Instance.PlayAudio(AudioConst.upLv);
                 // Coins and level change first, then the data is saved, and only then are the
                 // model and UI updated, so they show the saved state.
                 gameData.Coin -= price;
@@ -171,7 +171,7 @@ namespace IXRALIX
             }
             else
             {
-                ToolsManager.Instance.PlayAudio(4);
+                ToolsManager.Instance.PlayAudio(AudioConst.tips);
                 Debug.Log("金币不足 无法升级建筑");
                 ToolsManager.Instance.ShowTipsEffect("TipsItem", Vector3.zero, Const.tipList[0], false, null, null);
             }

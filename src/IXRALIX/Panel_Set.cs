@@ -59,25 +59,25 @@ namespace IXRALIX
 
         void __BtnCloseClick()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
             UIManager.Instance.HidePanel<Panel_Set>();
         }
 
         void __Protocol()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
             LGSDKDevKit.DevKitBaseService.OpenUserProtocol();
         }
 
         void __Privacy()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
             LGSDKDevKit.DevKitBaseService.OpenPrivacyProtocol();
         }
 
         void __FeedBack()
         {
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
         }
 
         protected override void _RemoveAtAll()

@@ -78,7 +78,7 @@ namespace IXRALIX
             //ui遮挡判断
             if (MainManager.Instance.IsEnterUICheck()) return;
 
-            ToolsManager.Instance.PlayAudio(0);
+            ToolsManager.Instance.PlayAudio(AudioConst.btn);
 
             switch (this.workerType)
             {
