@@ -24,13 +24,11 @@ public class JianPiaoKouCtrl : NotMoveBuildingBase
         int _lv = gameData.AllBuildingLvList[0][id];
         // The config key is the one-based gate number plus the level, so gate id 2 at level 3
         // gives "3_3".
-        string _id = (id + 1) + "_" + _lv;
-        return _id;
+        return (id + 1) + "_" + _lv;
     }
     public override void InitModeData()
     {
-        string strId = GetStringId(id);
-        PassTime = BinDataReader.GetJianPiaoConfigData(strId).PassTime;
+        PassTime = BinDataReader.GetJianPiaoConfigData(GetStringId(id)).PassTime;
         base.InitModeData();
         //子节点中：第一个是未启用模型，第二个是已启用模型
         for (int i = 0; i < ModelTra.childCount; i++)
@@ -109,21 +107,19 @@ public class JianPiaoKouCtrl : NotMoveBuildingBase
         //检票完成
         StartCoroutine("IntoNext");
         //给予玩家金币
-        long _cc = (long)(BinDataReader.GetJianPiaoConfigData(GetStationStringId(id)).PassPrice * (1 + BinDataReader.GetWorkerJianPiaoConfigData(GetWorkerStringId(id)).AddCoin));
-        MainManager.Instance.CreateTip(transform, Vector3.up * 1, TipType.coin, _cc, 1.5f);
+        long price = (long)(BinDataReader.GetJianPiaoConfigData(GetStationStringId(id)).PassPrice * (1 + BinDataReader.GetWorkerJianPiaoConfigData(GetWorkerStringId(id)).AddCoin));
+        MainManager.Instance.CreateTip(transform, Vector3.up * 1, TipType.coin, price, 1.5f);
         ToolsManager.Instance.ShowEffectPool("CoinTX", transform.position + Vector3.up * 1.8f, Vector3.zero, 3, null, null);
     }
     private string GetStationStringId(int id)
     {
         int _lv = gameData.AllBuildingLvList[0][id];
-        string _id = (id + 1) + "_" + _lv;
-        return _id;
+        return (id + 1) + "_" + _lv;
     }
     private string GetWorkerStringId(int id)
     {
         int _lv = gameData.JianPiaoPeopleLvList[id];
-        string _id = (id + 1) + "_" + _lv;
-        return _id;
+        return (id + 1) + "_" + _lv;
     }
     private void OnTriggerEnter(Collider other)
     {

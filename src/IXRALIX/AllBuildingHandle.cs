@@ -83,9 +83,9 @@ namespace IXRALIX
             __ActiveAllWaitCarStationCtrlList(count);
         }
 
-        public void JiaoPiaoKouUpModel(int id)
+        public void JianPiaoKouUpModel(int id)
         {
-            __JiaoPiaoKouUpModel(id);
+            __JianPiaoKouUpModel(id);
         }
 
         public void AnJianKouUpModel(int id)
@@ -426,7 +426,7 @@ namespace IXRALIX
             return isFind;
         }
 
-        private void __JiaoPiaoKouUpModel(int id)
+        private void __JianPiaoKouUpModel(int id)
         {
             AllJianPiaoKouList[id].UpMode();
         }

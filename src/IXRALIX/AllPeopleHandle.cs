@@ -67,9 +67,9 @@ namespace IXRALIX
         /// <summary>
         /// 创建人
         /// </summary>
-        /// <param name="vector3"></param>
+        /// <param name="pos"></param>
         /// <param name="parent"></param>
-        private void __CreatePeople(Vector3 vector3, Transform parent)
+        private void __CreatePeople(Vector3 pos, Transform parent)
         {
             SinglePeopleCtrl peopleCtrl;
             // A pooled controller is reused before a new one is made; it keeps its spawned object,
@@ -83,7 +83,7 @@ namespace IXRALIX
             {
                 peopleCtrl = new SinglePeopleCtrl();
             }
-            peopleCtrl.CreatePeopleObj(vector3, parent);
+            peopleCtrl.CreatePeopleObj(pos, parent);
         }
 
         /// <summary>

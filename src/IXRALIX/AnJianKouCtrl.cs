@@ -80,11 +80,11 @@ namespace IXRALIX
             ChangeState(BuildingState.work);
             // The string has to match the method name, and it is called after PassTime seconds; if
             // PassTime is 0 it runs on the next frame.
-            Invoke("JianPiaoEnd", this.PassTime);
+            Invoke("AnJianEnd", this.PassTime);
             MainManager.Instance.CreateTip(this.transform, Vector3.up * 1.5f + this.transform.right * 1.8f, TipType.sld, 0, this.PassTime);
         }
 
-        void JianPiaoEnd()
+        void AnJianEnd()
         {
             // The coin tip is shown at once, but the visitor only leaves once a waiting spot is
             // free.

@@ -34,9 +34,9 @@ namespace IXRALIX
         {
             __SetMandatoryCamera(pos);
         }
-        public void SetMandatoryCameraRota(Vector3 pos)
+        public void SetMandatoryCameraRota(Vector3 rota)
         {
-            __SetMandatoryCameraRota(pos);
+            __SetMandatoryCameraRota(rota);
         }
         public void SetMandatoryCameraLocalPos(Vector3 pos)
         {
@@ -216,18 +216,18 @@ namespace IXRALIX
         }
         void __SetFieldOfView(float view, float time)
         {
-            // Start is captured by the getter and setter lambdas, so the tween reads back the
+            // fov is captured by the getter and setter lambdas, so the tween reads back the
             // value it last wrote.
-            float Start = m_camMain.fieldOfView;
+            float fov = m_camMain.fieldOfView;
             // Exact float match skips the tween; values only nearly equal still start one.
-            if (Start == view)
+            if (fov == view)
             {
                 return;
             }
 
-            DOTween.To(() => { return Start; }, (v) =>
+            DOTween.To(() => { return fov; }, (v) =>
             {
-                Start = v;
+                fov = v;
                 m_camMain.fieldOfView = v;
             }, view, time).OnComplete(() =>
             {

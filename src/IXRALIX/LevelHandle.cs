@@ -53,9 +53,9 @@ namespace IXRALIX
             __ToWin(bo);
         }
 
-        public void ToFalied()
+        public void ToFailed()
         {
-            __ToFalied();
+            __ToFailed();
         }
 
         public void Reset()
@@ -128,7 +128,7 @@ namespace IXRALIX
 
         }
 
-        private void __ToFalied()
+        private void __ToFailed()
         {
 
 

@@ -417,9 +417,9 @@ namespace IXRALIX {
             ABH.ActiveAllWaitCarStationCtrlList(count);
         }
 
-        public void JiaoPiaoKouUpModel(int id)
+        public void JianPiaoKouUpModel(int id)
         {
-            ABH.JiaoPiaoKouUpModel(id);
+            ABH.JianPiaoKouUpModel(id);
         }
         public void AnJianKouUpModel(int id)
         {

@@ -12,7 +12,7 @@ namespace IXRALIX
 		/// Negative speed makes the camera move opposite the finger drag.
 		/// </summary>
 		public float MoveSpeed = -1f;
-		float xMin = -25, xMax = 40, zMin = -48, zMax = 11, cameraHight = 21.5f;
+		float xMin = -25, xMax = 40, zMin = -48, zMax = 11, cameraHeight = 21.5f;
 		MainMono Com;
 		private Vector2 m_screenpoint1;
 		private Vector2 m_screenpoint2;
@@ -61,7 +61,7 @@ namespace IXRALIX
 			}
 			if (Input.touchCount == 1)
 			{
-				__EtnerUICheck();
+				__EnterUICheck();
 
 				if (m_isEnterUI)
 				{
@@ -85,14 +85,14 @@ namespace IXRALIX
 					m_CameraPosition += new Vector3(v.x, 0, v.y) * MoveSpeed * Time.deltaTime;
 					// The pan is kept inside a fixed ground rectangle, and height is pinned to one
 					// value.
-					m_CameraPosition = new Vector3(Mathf.Clamp(m_CameraPosition.x, xMin, xMax), cameraHight, Mathf.Clamp(m_CameraPosition.z, zMin, zMax));
+					m_CameraPosition = new Vector3(Mathf.Clamp(m_CameraPosition.x, xMin, xMax), cameraHeight, Mathf.Clamp(m_CameraPosition.z, zMin, zMax));
 					m_Camera.transform.position = m_CameraPosition;
 					pos1 = pos2;
 				}
 			}
 			else if (Input.touchCount == 2)
 			{
-				__EtnerUICheck();
+				__EnterUICheck();
 
 				if (m_isEnterUI)
 				{
@@ -125,7 +125,7 @@ namespace IXRALIX
 			}
 		}
 
-		void __EtnerUICheck()
+		void __EnterUICheck()
 		{
 			int id = Input.GetTouch(0).fingerId;
 			m_isEnterUI = EventSystem.current.IsPointerOverGameObject(id);

@@ -167,7 +167,7 @@ namespace IXRALIX
                 gameData.AllBuildingLvList[0][index]++;
                 MainManager.Instance.SaveGameData();
                 // Refreshes the scene model of this ticket station to its new level.
-                MainManager.Instance.JiaoPiaoKouUpModel(index);
+                MainManager.Instance.JianPiaoKouUpModel(index);
                 __UpdataUI();
             }
             else

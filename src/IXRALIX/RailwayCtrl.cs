@@ -49,7 +49,7 @@ namespace IXRALIX
         public List<Transform> GetOffPosList;
 
         private Vector3 v3Start;
-        private Quaternion quaternion;
+        private Quaternion quaStart;
 
         List<DOTweenPath> tweenPathList;
 
@@ -64,7 +64,7 @@ namespace IXRALIX
         {
             this.gameData = MainManager.Instance.GetGameData();
             this.v3Start = transform.position;
-            this.quaternion = transform.rotation;
+            this.quaStart = transform.rotation;
             txtInfo = txt;
             // PosCount is read from config keyed by the level alone, so the key is "3" at level 3.
             MaxPeopleCount = BinDataReader.GetRailwayConfigData(Lv.ToString()).PosCount;
@@ -223,7 +223,7 @@ namespace IXRALIX
             path.onComplete.AddListener(OnCompletePath);
             tweenPathList.Add(path);
 
-            DOTweenPath tweenPath2;
+            DOTweenPath bodyPath;
             int n = 0;
             // Carriages per level: 0 to 3 gives 1, 4 to 5 gives 2, 6 to 7 gives 3, and 8 or more
             // gives 4.
@@ -259,9 +259,9 @@ namespace IXRALIX
                         RaillwayBodyList[i].SetActive(true);
                         RaillwayBodyList[i].transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack);
                     }
-                    tweenPath2 = RaillwayBodyList[i].GetComponent<DOTweenPath>();
-                    tweenPath2.autoKill = false;
-                    tweenPathList.Add(tweenPath2);
+                    bodyPath = RaillwayBodyList[i].GetComponent<DOTweenPath>();
+                    bodyPath.autoKill = false;
+                    tweenPathList.Add(bodyPath);
                 }
                 else
                 {

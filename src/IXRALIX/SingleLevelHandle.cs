@@ -8,7 +8,7 @@ namespace IXRALIX
     /// </summary>
     public class SingleLevelHandle
     {
-        public List<Transform> m_AllNomalTransList;
+        public List<Transform> m_AllNormalTransList;
 
         private MainMono Com;
         private Transform m_LvTrans;
@@ -22,9 +22,9 @@ namespace IXRALIX
         private List<Vector3> m_CoinPoolPosList;
 
 
-        public List<Transform> GetAllNomalTransList()
+        public List<Transform> GetAllNormalTransList()
         {
-            return this.m_AllNomalTransList;
+            return this.m_AllNormalTransList;
         }
 
 
@@ -68,7 +68,7 @@ namespace IXRALIX
 
         private void __InitInfo()
         {
-            m_AllNomalTransList = new List<Transform>();
+            m_AllNormalTransList = new List<Transform>();
 
             m_FuGroupList = new List<GameObject>();
 
@@ -90,7 +90,7 @@ namespace IXRALIX
                 {
                     if (enemyPosList.GetChild(i).gameObject.activeInHierarchy)
                     {
-                        m_AllNomalTransList.Add(enemyPosList.GetChild(i));
+                        m_AllNormalTransList.Add(enemyPosList.GetChild(i));
                         // Collected points are shrunk to zero so they start invisible until scaled
                         // up.
                         enemyPosList.GetChild(i).localScale = Vector3.zero;

@@ -18,7 +18,7 @@ namespace IXRALIX
         private Transform m_target;
         private TipType m_TipType;
         float m_Time;
-        Vector3 offect;
+        Vector3 offset;
         float up;
         strDelay delay;
 
@@ -70,7 +70,7 @@ namespace IXRALIX
             m_TipType = id;
             m_target = target;
             m_Time = time;
-            offect = pos;
+            offset = pos;
 
             // The first use instantiates the TipItem prefab. Later uses reactivate that same
             // object.
@@ -97,7 +97,7 @@ namespace IXRALIX
             __Init();
 
             //UI相机转换坐标
-            m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offect);
+            m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offset);
 
             switch (m_TipType)
             {
@@ -148,7 +148,7 @@ namespace IXRALIX
                     // as it is not.
                     if (m_target.gameObject.activeInHierarchy)
                     {
-                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offect);
+                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offset);
                     }
                     else
                     {
@@ -158,7 +158,7 @@ namespace IXRALIX
                 case TipType.biaoQing:
                     if (m_target.gameObject.activeInHierarchy)
                     {
-                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offect);
+                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offset);
                     }
                     else
                     {
@@ -168,7 +168,7 @@ namespace IXRALIX
                 case TipType.sld:
                     if (m_target.gameObject.activeInHierarchy)
                     {
-                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offect);
+                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offset);
                     }
                     else
                     {
@@ -181,7 +181,7 @@ namespace IXRALIX
                         // Rise speed depends on how often Updata is called. For example, 60 calls
                         // lift it 1.8 world units, and 3 units for bigCoin.
                         up += 0.03f;
-                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offect + Vector3.up * up);
+                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offset + Vector3.up * up);
                     }
                     else
                     {
@@ -192,7 +192,7 @@ namespace IXRALIX
                     if (m_target.gameObject.activeInHierarchy)
                     {
                         up += 0.05f;
-                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offect + Vector3.up * up);
+                        m_Tra.anchoredPosition = ToolsManager.Instance.GetV2ByWorldPos(m_target.position + offset + Vector3.up * up);
                     }
                     else
                     {

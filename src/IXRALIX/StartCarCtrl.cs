@@ -46,31 +46,31 @@ namespace IXRALIX
                         default:
                             break;
                     }
-                    bool isAllMaxLv = true;
+                    bool isAllUnlocked = true;
                     for (int i = 0; i < gameData.AllBuildingLvList.Count; i++) {
                         for (int j = 0; j < gameData.AllBuildingLvList[i].Count; j++) {
                             // The break leaves only the inner loop; the flag already stays false,
                             // so the result is the same.
                             if (gameData.AllBuildingLvList[i][j] == 0) {
-                                isAllMaxLv = false;
+                                isAllUnlocked = false;
                                 break;
                             }
                         }
                     }
-                    if (isAllMaxLv) {
+                    if (isAllUnlocked) {
                         PeopleCount = 20;
                     }
                 }
-                int num;
+                int modelIndex;
                 // Trips of 8 or more pick bus model 1 to 3 at random; smaller trips always use
                 // model 0, the one with the StartCar hint.
                 if (PeopleCount >= 8) {
-                    num = Random.Range(1, 4);
+                    modelIndex = Random.Range(1, 4);
                 } else {
-                    num = 0;
+                    modelIndex = 0;
                 }
                 for (int i = 0; i < 4; i++) {
-                    transform.GetChild(i).gameObject.SetActive(i == num);
+                    transform.GetChild(i).gameObject.SetActive(i == modelIndex);
                 }
                 transform.position = PosArray[0].position;
                 transform.DOMove(PosArray[1].position, 3f);
