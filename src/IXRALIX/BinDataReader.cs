@@ -23,10 +23,10 @@ namespace IXRALIX
         /// </summary>
         static tabtoy.DataReader GetDataReader(string dataConfigName)
         {
-            var stream = ToolsManager.Instance.LoadDataConfig("TabtoyDataBaseBin/" + dataConfigName);
-            MemoryStream stm = new MemoryStream(stream);
-            stm.Position = 0;
-            var data_reader = new tabtoy.DataReader(stm);
+            var bytes = ToolsManager.Instance.LoadDataConfig("TabtoyDataBaseBin/" + dataConfigName);
+            MemoryStream stream = new MemoryStream(bytes);
+            stream.Position = 0;
+            var data_reader = new tabtoy.DataReader(stream);
             // The header is read here, before the table is deserialized from the same stream.
             if (data_reader.ReadHeader())
             {

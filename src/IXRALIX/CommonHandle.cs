@@ -36,9 +36,7 @@ namespace IXRALIX
             {
                 return 2;
             }
-            int targetNum = Mathf.Min(10 + (level - 2) * 2 * 2, 50);
-
-            return targetNum;
+            return Mathf.Min(10 + (level - 2) * 2 * 2, 50);
         }
 
         /// <summary>
@@ -54,9 +52,7 @@ namespace IXRALIX
             // The cap of 50 never binds because CountTarget is already at most 50, so n is at most
             // 25.
             int targetCount = Mathf.Min(CountTarget(level) / 2, 50);
-            int time = (int)(targetCount * (5 + targetCount * 0.1f));
-
-            return time;
+            return (int)(targetCount * (5 + targetCount * 0.1f));
         }
 
     }

@@ -32,8 +32,7 @@ namespace IXRALIX
             {
                 textSec = Seconds.ToString();
             }
-            string stringTime = textMin + ":" + textSec;
-            return stringTime;
+            return textMin + ":" + textSec;
         }
     }
 }

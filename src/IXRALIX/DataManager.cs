@@ -20,8 +20,8 @@ namespace IXRALIX
         private GoldHandle GH;
         public int MoneyExp;
 
-        private delegate void MyParameter1Change(int str);
-        private delegate void MyParameter2Change(int str);
+        private delegate void MyParameter1Change(int value);
+        private delegate void MyParameter2Change(int value);
         public int Parameter1Exp;
         public int Parameter2Exp;
         event MyParameter1Change m_MyParameter1ChangeEvent;
@@ -47,9 +47,9 @@ namespace IXRALIX
         {
             return GH.GetGold();
         }
-        public void SetGold(int i)
+        public void SetGold(int gold)
         {
-            GH.SetGold(i);
+            GH.SetGold(gold);
         }
         public string GetStrGold()
         {
@@ -64,9 +64,9 @@ namespace IXRALIX
         {
             return GH.GetMyBest();
         }
-        public void SetBest(int source)
+        public void SetBest(int score)
         {
-            GH.SetMyBest(source);
+            GH.SetMyBest(score);
 
         }
 
@@ -99,11 +99,11 @@ namespace IXRALIX
         {
             __UnregisterParameter1Change(callback);
         }
-        public void InvokeParameter1Change(int str)
+        public void InvokeParameter1Change(int value)
         {
             if (m_MyParameter1ChangeEvent != null)
             {
-                m_MyParameter1ChangeEvent(str);
+                m_MyParameter1ChangeEvent(value);
             }
         }
 
@@ -116,11 +116,11 @@ namespace IXRALIX
         {
             __UnregisterParameter2Change(callback);
         }
-        public void InvokeParameter2Change(int str)
+        public void InvokeParameter2Change(int value)
         {
             if (m_MyParameter2ChangeEvent != null)
             {
-                m_MyParameter2ChangeEvent(str);
+                m_MyParameter2ChangeEvent(value);
             }
         }
         public int GetParameter1()

@@ -69,9 +69,7 @@ namespace IXRALIX
                 StreamReader sr = new StreamReader(m_GameDataPath);
                 string jsonStr = sr.ReadToEnd();
                 sr.Close();
-                GameData gameData = JsonMapper.ToObject<GameData>(jsonStr);
-
-                return gameData;
+                return JsonMapper.ToObject<GameData>(jsonStr);
             }
             else
             {

@@ -38,17 +38,17 @@ namespace IXRALIX
 		{
 			return m_myBest;
 		}
-		public void SetMyBest(int source)
+		public void SetMyBest(int score)
 		{
-			__SetBest(source);
+			__SetBest(score);
 		}
 		public int GetGold()
 		{
 			return __GetMoney();
 		}
-		public void SetGold(int i)
+		public void SetGold(int gold)
 		{
-			__SetGold(i);
+			__SetGold(gold);
 		}
 		public bool IncomeExpensesMoney(int InEx)
 		{
@@ -88,9 +88,9 @@ namespace IXRALIX
 		{
 			return m_myMoney;
 		}
-		private void __SetGold(int i)
+		private void __SetGold(int gold)
 		{
-			m_myMoney = i;
+			m_myMoney = gold;
 
 			// Saving on set writes all three values, not only coins.
 			__SaveMoneyData();
@@ -238,9 +238,9 @@ namespace IXRALIX
 
 		#region Record
 
-		private void __SetBest(int source)
+		private void __SetBest(int score)
 		{
-			m_myBest = source;
+			m_myBest = score;
 
 			PlayerPrefs.SetInt("MyBest", m_myBest);
 		}

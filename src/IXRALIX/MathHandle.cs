@@ -78,9 +78,9 @@ namespace IXRALIX
         {
             return __IsInSidePloy ( points , chkP );
         }
-        public Vector3 GetCirclePoint ( Vector3 pos , float m_Radius )
+        public Vector3 GetCirclePoint ( Vector3 pos , float radius )
         {
-            return __GetCirclePoint ( pos , m_Radius ) ;
+            return __GetCirclePoint ( pos , radius ) ;
         }
 
         public string CoinToString ( long coin )
@@ -112,13 +112,13 @@ namespace IXRALIX
             return new Vector3 ( v3.x , v3.z , v3.y ) ;
         }
 
-        private Vector3 __GetCirclePoint (Vector3 pos , float m_Radius)
+        private Vector3 __GetCirclePoint (Vector3 pos , float radius)
         {
             // The angle is uniform in [0, 2π), so the point lies on a circle of the given radius
             // in the XZ plane around pos.
             var rad = ( float ) __GetRandomValue ( 0 , Mathf.PI * 2 );
-            var x = m_Radius*Mathf.Cos(rad);
-            var z = m_Radius*Mathf.Sin(rad);;
+            var x = radius*Mathf.Cos(rad);
+            var z = radius*Mathf.Sin(rad);
             return new Vector3 ( x , 0 , z ) + pos ;
         }
 
@@ -218,9 +218,9 @@ namespace IXRALIX
         /// </summary>
         private Vector3 __RotaFormCenter ( float angle , Vector2 v2 )
         {
-            float endRota = angle * Mathf.Deg2Rad ;
-            float x = Mathf.Cos ( endRota ) * v2.x - Mathf.Sin ( endRota ) * v2.y ;
-            float y = Mathf.Cos ( endRota ) * v2.y + Mathf.Sin ( endRota ) * v2.x ;
+            float rad = angle * Mathf.Deg2Rad ;
+            float x = Mathf.Cos ( rad ) * v2.x - Mathf.Sin ( rad ) * v2.y ;
+            float y = Mathf.Cos ( rad ) * v2.y + Mathf.Sin ( rad ) * v2.x ;
             return new Vector2 ( x , y ) ;
         }                           
 
@@ -249,13 +249,13 @@ namespace IXRALIX
         {
 
             // Viewport coordinates are 0..1, so subtracting 0.5 centres them on the panel.
-            Vector3 canvaspos = Camera . main . WorldToViewportPoint ( pos3d ) ;
+            Vector3 viewportPos = Camera . main . WorldToViewportPoint ( pos3d ) ;
             // Uses this fixed height rather than canvasScaler. Example: viewport y 0.75 gives
             // (0.75 - 0.5) * 2248 = 562.
             var ReferenceSizeY = 2248f;   //参考分辨率
             var ReferenceSizeX = ReferenceSizeY / Screen.height * Screen.width;     //参考分辨率
-            var x = ( canvaspos.x - 0.5f ) * ReferenceSizeX;
-            var y = ( canvaspos.y - 0.5f ) * ReferenceSizeY;
+            var x = ( viewportPos.x - 0.5f ) * ReferenceSizeX;
+            var y = ( viewportPos.y - 0.5f ) * ReferenceSizeY;
             return new Vector2 ( x , y );
         }
 

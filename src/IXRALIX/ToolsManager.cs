@@ -315,9 +315,9 @@ namespace IXRALIX
             return MH . RotaFormCenterXZ ( angle , v3 ) ;
         }
         
-        public  Vector3 GetCirclePoint ( Vector3 pos , float m_Radius )
+        public  Vector3 GetCirclePoint ( Vector3 pos , float radius )
         {
-            return MH . GetCirclePoint ( pos , m_Radius ) ;
+            return MH . GetCirclePoint ( pos , radius ) ;
         }
         
         public  Vector2 RotaFormCenterXY ( float angle , Vector2 v2 )
