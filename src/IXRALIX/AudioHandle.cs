@@ -31,10 +31,10 @@ namespace IXRALIX
         private AudioSource audioBg;
         private AudioSource audioFrLoop;
         private GameData gameData;
-        private List<AudioSource> m_listAudioNew;
+        private List<AudioSource> m_listAudio;
 
         /// <summary>
-        /// Parallel to m_listAudioNew: slot i holds the index last played on source i, or -1 when
+        /// Parallel to m_listAudio: slot i holds the index last played on source i, or -1 when
         /// cleared.
         /// </summary>
         private List<int> m_listCurIndex;
@@ -117,7 +117,7 @@ namespace IXRALIX
         {
             // The list reference is shared with Com. Sources added to it later have no matching
             // slot in m_listCurIndex until __ResetIndex runs again.
-            m_listAudioNew = Com.m_listAudio;
+            m_listAudio = Com.m_listAudio;
             audioBg = Com.m_auBG;
             audioFrLoop = Com.m_auFrontLoop;
             __ResetIndex();
@@ -131,9 +131,9 @@ namespace IXRALIX
         private void __ResetIndex()
         {
             m_listCurIndex = new List<int>();
-            if (m_listAudioNew != null)
+            if (m_listAudio != null)
             {
-                for (var i = 0; i < m_listAudioNew.Count; i++)
+                for (var i = 0; i < m_listAudio.Count; i++)
                 {
                     m_listCurIndex.Add(-1);
                 }
@@ -142,13 +142,13 @@ namespace IXRALIX
 
         private void __StopAtAll()
         {
-            if (m_listAudioNew != null && m_listAudioNew.Count > 0)
+            if (m_listAudio != null && m_listAudio.Count > 0)
             {
-                for (var i = 0; i < m_listAudioNew.Count; i++)
+                for (var i = 0; i < m_listAudio.Count; i++)
                 {
                     // Only pooled sources are stopped. audioFrLoop and the background keep
                     // playing.
-                    m_listAudioNew[i].Stop();
+                    m_listAudio[i].Stop();
                 }
 
                 __ResetIndex();
@@ -163,7 +163,6 @@ namespace IXRALIX
                 return;
             }
 
-            var a1 = PlayerPrefs.GetString("BGSoundSwitch");
             // This returns before CurBgIndex is updated, so the same index is tried again on the
             // next call.
             if (gameData.yinYueValue==0)
@@ -185,12 +184,12 @@ namespace IXRALIX
         /// <param name="value"></param>
         private void __ChangeYinXiaoValue(float value)
         {
-            if (m_listAudioNew != null && m_listAudioNew.Count > 0)
+            if (m_listAudio != null && m_listAudio.Count > 0)
             {
-                for (var i = 0; i < m_listAudioNew.Count; i++)
+                for (var i = 0; i < m_listAudio.Count; i++)
                 {
                     // Applies only to pooled one-shot sources. audioFrLoop keeps its own volume.
-                    m_listAudioNew[i].volume = value;
+                    m_listAudio[i].volume = value;
                 }
             }
         }
@@ -213,7 +212,6 @@ namespace IXRALIX
             }
 
 
-            var a2 = PlayerPrefs.GetString("FMouseSwitch");
             if (gameData.yinXiaoValue == 0)
             {
                 return;
@@ -231,18 +229,18 @@ namespace IXRALIX
             {
                 // The first idle, non-null source takes the clip. If all sources are busy, the
                 // sound is dropped.
-                for (var i = 0; i < m_listAudioNew.Count; i++)
+                for (var i = 0; i < m_listAudio.Count; i++)
                 {
-                    if (m_listAudioNew[i] != null)
+                    if (m_listAudio[i] != null)
                     {
-                        if (!m_listAudioNew[i].isPlaying)
+                        if (!m_listAudio[i].isPlaying)
                         {
                             // Recording the index lets StopIndex find this source later.
                             m_listCurIndex[i] = index;
-                            m_listAudioNew[i].Stop();
-                            m_listAudioNew[i].loop = loop;
-                            m_listAudioNew[i].clip = __GetAudio(index);
-                            m_listAudioNew[i].Play();
+                            m_listAudio[i].Stop();
+                            m_listAudio[i].loop = loop;
+                            m_listAudio[i].clip = __GetAudio(index);
+                            m_listAudio[i].Play();
                             break;
                         }
                     }
@@ -266,7 +264,7 @@ namespace IXRALIX
             {
                 if (m_listCurIndex[i] == index)
                 {
-                    m_listAudioNew[i].Stop();
+                    m_listAudio[i].Stop();
                     m_listCurIndex[i] = -1;
                     break;
                 }
@@ -303,14 +301,14 @@ namespace IXRALIX
         {
             if (bo)
             {
-                if (m_listAudioNew != null && m_listAudioNew.Count > 0)
+                if (m_listAudio != null && m_listAudio.Count > 0)
                 {
-                    for (var i = 0; i < m_listAudioNew.Count; i++)
+                    for (var i = 0; i < m_listAudio.Count; i++)
                     {
                         // Only sources still holding an index play again; switching off clears them.
                         if (m_listCurIndex[i] != -1)
                         {
-                            m_listAudioNew[i].Play();
+                            m_listAudio[i].Play();
                         }
                     }
                 }
@@ -322,11 +320,11 @@ namespace IXRALIX
             }
             else
             {
-                if (m_listAudioNew != null && m_listAudioNew.Count > 0)
+                if (m_listAudio != null && m_listAudio.Count > 0)
                 {
-                    for (var i = 0; i < m_listAudioNew.Count; i++)
+                    for (var i = 0; i < m_listAudio.Count; i++)
                     {
-                        m_listAudioNew[i].Stop();
+                        m_listAudio[i].Stop();
                         m_listCurIndex[i] = -1;
                     }
                 }

@@ -25,7 +25,7 @@ namespace IXRALIX {
         public AllTipsHandle ATH;
         public GameDataHandle GDH;
 
-        GameState ss = GameState.Empty;
+        GameState state = GameState.Empty;
         public GameState MapState = GameState.Empty;
         public MainMono Com;
 
@@ -117,10 +117,10 @@ namespace IXRALIX {
         /// </summary>
         public GameState State {
             get {
-                return ss;
+                return state;
             }
             set {
-                ss = value;
+                state = value;
             }
         }
 

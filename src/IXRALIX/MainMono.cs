@@ -42,7 +42,6 @@ namespace IXRALIX {
         /// </summary>
         void Awake()
         {
-            int i=PlayerPrefs.GetInt("MyBest");
             CreateAudio();
             Application.targetFrameRate = 60;
             MainManager.Instance.SetComponent( this );
@@ -55,7 +54,7 @@ namespace IXRALIX {
             UIManager.Instance.Init();
             MainManager.Instance.EnterGame();
             StartCoroutine( OnOneSecond() );
-            StartCoroutine( OnFixedTimeSecond() );
+            StartCoroutine( OnFixedTime() );
             ToolsManager.Instance.PlayBgAudio(0, false);
             sDKManager.Init();
         }
@@ -98,7 +97,7 @@ namespace IXRALIX {
         /// Ticks fall on frame boundaries. At the 60 fps target a frame is about 16.7 ms, so 0.05 s
         /// works out to roughly every third frame.
         /// </summary>
-        IEnumerator OnFixedTimeSecond()
+        IEnumerator OnFixedTime()
         {
             while (true)
             {
@@ -171,7 +170,7 @@ namespace IXRALIX {
         #region 
         public void ReadNetImage2(string pathf, Vector2 size, RawImage raw)
         {
-            StartCoroutine(GetText(pathf, size, raw));
+            StartCoroutine(GetTexture(pathf, size, raw));
         }
         #endregion
         #region SDK测试
@@ -182,7 +181,7 @@ namespace IXRALIX {
         /// A failed or unfinished load shows the bundled default texture. With a null RawImage
         /// nothing is assigned.
         /// </summary>
-        public IEnumerator LoadImage(string path, RawImage callback)
+        public IEnumerator LoadImage(string path, RawImage raw)
         {
             using (WWW www = new WWW(path))
             {
@@ -190,25 +189,23 @@ namespace IXRALIX {
                 // check for errors
                 if (www.error != null)
                 {
-                    if (callback != null)
+                    if (raw != null)
                     {
-                        Texture text = Resources.Load("Default/6666667") as Texture;
-                        callback.texture = text;
+                        raw.texture = Resources.Load("Default/6666667") as Texture;
                     }
                 }
                 else if (www.isDone)
                 {
-                    if (callback != null)
+                    if (raw != null)
                     {
-                        callback.texture = www.texture;
+                        raw.texture = www.texture;
                     }
                 }
                 else
                 {
-                    if (callback != null)
+                    if (raw != null)
                     {
-                        Texture text = Resources.Load("Default/6666667") as Texture;
-                        callback.texture = text;
+                        raw.texture = Resources.Load("Default/6666667") as Texture;
                     }
                 }
             }
@@ -233,7 +230,7 @@ namespace IXRALIX {
             }
         }
 
-        IEnumerator GetText(string pathf, Vector2 size, RawImage raw)
+        IEnumerator GetTexture(string pathf, Vector2 size, RawImage raw)
         {
             using (UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequest.Get(pathf))
             {
@@ -272,7 +269,7 @@ namespace IXRALIX {
             m_listAudio = new List<AudioSource>();
             for (int i = 0; i < AudioNumber; i++)
             {
-                GameObject g = Instantiate(m_auFront.gameObject) as GameObject;
+                GameObject g = Instantiate(m_auFront.gameObject);
                 if (g != null)
                 {
                     AudioSource a = g.GetComponent<AudioSource>();

@@ -530,7 +530,7 @@ namespace IXRALIX
                 data_bytes[i] = (byte)(data_bytes[i] ^ keys[i % keys.Length]);
             }
 
-            return data_bytes;;
+            return data_bytes;
         }
 
         private void __EncryptFile ( string resFile )

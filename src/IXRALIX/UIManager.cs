@@ -203,7 +203,7 @@ namespace IXRALIX
             Type type = typeof(T);
             if (m_dicPanelList.ContainsKey(type.ToString()))
             {
-                return (T)m_dicPanelList[type.ToString()]; ;
+                return (T)m_dicPanelList[type.ToString()];
             }
             else
             {
@@ -213,7 +213,6 @@ namespace IXRALIX
 
         private void __ShowPanelHandle<T>() where T : BasePanel, new()
         {
-            string panelName = typeof(T).ToString();
 
         }
 
