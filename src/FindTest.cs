@@ -12,13 +12,13 @@ public class FindTest:MonoBehaviour
         path = new FindWayPath(findway);
 
         List<string> list = path.GetPathWay("4", "58");
-        string starr = "";
-        foreach (string a in list)
+        string routeText = "";
+        foreach (string node in list)
         {
             // Gives e.g. "4=>9=>58=>", with a trailing arrow.
-            starr += a + "=>";
+            routeText += node + "=>";
         }
-        Debug.LogError(starr);
+        Debug.LogError(routeText);
     }
 
     // Update is called once per frame

@@ -66,8 +66,7 @@ public class FindWayPath
     /// </summary>
     private string GetDotFindName(string _str)
     {
-        string[] ss = _str.Split(',');
-        return ss[0];
+        return _str.Split(',')[0];
     }
 
     /// <summary>
@@ -78,11 +77,11 @@ public class FindWayPath
         List<string> way = new List<string>();//实际路径
         Node startNode = GetNodeInPath(_start);
         way.Add(startNode.name); //添加起点
-        List<string> ways = new List<string>();//寻路路端
+        List<string> deadWays = new List<string>();//寻路路端
         Node endNode =  GetNodeInPath(_end);
         // Fills way between the start and end names added around this call; a search that finds
         // no route empties way, and the end is not added.
-        BStartFind(_start, _end, startNode.pos, endNode.pos, way, ways, 0);
+        BStartFind(_start, _end, startNode.pos, endNode.pos, way, deadWays, 0);
         if (way.Count > 0)
         {
             way.Add(endNode.name); //添加终点
@@ -94,7 +93,7 @@ public class FindWayPath
     /// <summary>
     /// 获取路线
     /// </summary>
-    private void BStartFind(string _start, string _end, Vector3 _sPos, Vector3 _ePos, List<string> _path, List<string> _aPath, int _move)
+    private void BStartFind(string _start, string _end, Vector3 _sPos, Vector3 _ePos, List<string> _path, List<string> _deadWays, int _move)
     {
 
         // Caps the search at 1000 steps so it cannot recurse forever.
@@ -127,13 +126,13 @@ public class FindWayPath
             Node node = GetNodeInPath(_str);
 
             // Skips nodes already on the route, dead ends, and any key containing "door".
-            if (!_path.Contains(node.name) && !node.findName.Contains("door") && !_aPath.Contains(node.name))
+            if (!_path.Contains(node.name) && !node.findName.Contains("door") && !_deadWays.Contains(node.name))
             {
-                float end = Vector3.Distance(node.pos, _ePos);
-                float strat = Vector3.Distance(node.pos, _sPos);
+                float toEnd = Vector3.Distance(node.pos, _ePos);
+                float toStart = Vector3.Distance(node.pos, _sPos);
                 // Score is distance to the goal plus distance to the route start, e.g. 30 + 40 =
                 // 70; lowest wins.
-                float value = end + strat;
+                float value = toEnd + toStart;
                 if (start.findName == "106")
                 {
                     Debug.Log(_str + "  " + value);
@@ -150,7 +149,7 @@ public class FindWayPath
         if (shortest == "")
         {
             // With no usable neighbour, this node is marked dead and the search backs up one step.
-            _aPath.Add(start.name);
+            _deadWays.Add(start.name);
             _path.Remove(start.name);
             // Backing out of the start node leaves no route.
             if (_path.Count == 0)
@@ -158,14 +157,14 @@ public class FindWayPath
                 return;
             }
             // Route entries hold full names, so the key is the part before the first comma.
-            BStartFind(_path[_path.Count - 1].Split(',')[0], _end, _sPos, _ePos, _path, _aPath, _move);
+            BStartFind(_path[_path.Count - 1].Split(',')[0], _end, _sPos, _ePos, _path, _deadWays, _move);
         }
         else
         {
             Node snode = GetNodeInPath(shortest);
             
             _path.Add(snode.name);
-            BStartFind(snode.findName, _end, _sPos, _ePos, _path,_aPath, _move);
+            BStartFind(snode.findName, _end, _sPos, _ePos, _path,_deadWays, _move);
         }
     }
 

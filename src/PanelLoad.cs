@@ -51,20 +51,20 @@ public class PanelLoad : MonoBehaviour
         _async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("GameScene");
         //禁止一加载完就跳转 
         _async.allowSceneActivation = false;
-        int tmp;
+        int targetProgress;
 
         //当加载度没大于0.9的时候进行循环(如果progress没大于0.9需要做处理) 
         while (_async.progress < 0.9f)
         {
             //progress 范围就是0-1可以直接转换 
-            tmp = (int)(_async.progress * 100);
+            targetProgress = (int)(_async.progress * 100);
             //缓慢的增加进度，由于实际加载过快的原因，实际进度条增长过快 
-            while (_currProgress < tmp)
+            while (_currProgress < targetProgress)
             {
                 // The shown value rises at most one percent per frame, so fast loads still
                 // animate.
                 _currProgress++;
-                //直到_currProgress和tmp相等 
+                //直到_currProgress和targetProgress相等 
                 //为了演示需要，所以才采用while循环，正常采用if即可 
                 yield return new WaitForEndOfFrame();
             }
@@ -72,11 +72,11 @@ public class PanelLoad : MonoBehaviour
         }
         // The bar moves on to 99, holds for three seconds, and only then switches to 100 and
         // activates the scene.
-        tmp = 99;
-        while (_currProgress < tmp)
+        targetProgress = 99;
+        while (_currProgress < targetProgress)
         {
             _currProgress++;
-            //直到_currProgress和tmp相等 
+            //直到_currProgress和targetProgress相等 
             //为了演示需要，所以才采用while循环，正常采用if即可 
             yield return new WaitForEndOfFrame();
         }

@@ -8,7 +8,7 @@ using DG.Tweening;
 public class UIFly : MonoBehaviour
 {
     public float DelayTime = 2;
-    private List<Vector3> vector3s = new List<Vector3>();
+    private List<Vector3> startPosList = new List<Vector3>();
     private Vector3 posEnd;
 
     private void Awake()
@@ -17,7 +17,7 @@ public class UIFly : MonoBehaviour
         // comes back from the pool.
         for (int i = 0; i < transform.childCount; i++)
         {
-            vector3s.Add(transform.GetChild(i).transform.localPosition);
+            startPosList.Add(transform.GetChild(i).localPosition);
         }
     }
     void OnEnable()
@@ -34,8 +34,8 @@ public class UIFly : MonoBehaviour
         transform.position = pos1 + Vector3.up * 2;
         for (int i = 0; i < transform.childCount; i++)
         {
-            transform.GetChild(i).transform.localScale = Vector3.one;
-            transform.GetChild(i).transform.localPosition = vector3s[i];
+            transform.GetChild(i).localScale = Vector3.one;
+            transform.GetChild(i).localPosition = startPosList[i];
         }
         posEnd = pos2;
         transform.DOMove(pos1, 0.3f, false).SetEase(Ease.OutCubic).OnComplete(() =>
@@ -48,10 +48,10 @@ public class UIFly : MonoBehaviour
     {
         for (int i = 0; i < transform.childCount; i++)
         {
-            Transform hd = transform.GetChild(i);
-            hd.DOMove(posEnd, 0.5f, false).OnComplete(() =>
+            Transform child = transform.GetChild(i);
+            child.DOMove(posEnd, 0.5f, false).OnComplete(() =>
             {
-                hd.localScale = Vector3.zero;
+                child.localScale = Vector3.zero;
             });
             yield return new WaitForSeconds(0.15f);
         }

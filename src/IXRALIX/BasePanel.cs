@@ -80,10 +80,10 @@ namespace IXRALIX
         }
         protected virtual void _OnShow()
         {
-            m_myTran.GetChild(0).transform.localScale = Vector3.zero;
+            m_myTran.GetChild(0).localScale = Vector3.zero;
             // SetUpdate(true) runs the 0.4 s pop-in on unscaled time, so it still plays when
             // Time.timeScale is 0.
-            m_myTran.GetChild(0).transform.DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack).SetUpdate(true);
+            m_myTran.GetChild(0).DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack).SetUpdate(true);
         }
         protected virtual void _RemoveAtAll()
         {

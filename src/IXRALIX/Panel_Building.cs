@@ -23,11 +23,11 @@ namespace IXRALIX
         /// Must be called after the panel is shown so index and id point at a valid entry in
         /// AllBuildingLvList before refreshing.
         /// </summary>
-        public void Init(int __index, int __id, BuildingBase __buildingBase)
+        public void Init(int index, int id, BuildingBase buildingBase)
         {
-            index = __index;
-            id = __id;
-            buildingBase = __buildingBase;
+            this.index = index;
+            this.id = id;
+            this.buildingBase = buildingBase;
             __UpdataUI();
         }
 

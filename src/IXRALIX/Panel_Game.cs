@@ -26,8 +26,8 @@ namespace IXRALIX
         //秘书
         private Button btnPeople;
 
-        private Tweener tweener;
-        private Tweener tweener_1;
+        private Tweener tweenerCoin;
+        private Tweener tweenerShouYi;
         private long shouYi;
 
         //设置金币文本震动
@@ -86,15 +86,15 @@ namespace IXRALIX
         {
             // The shake tween is created once with auto-kill off so it can be restarted; a restart
             // is skipped while it is still playing, so rapid calls do not stack.
-            if (tweener == null)
+            if (tweenerCoin == null)
             {
-                tweener = txtCoin.transform.DOShakeScale(0.5f, 0.7f).SetAutoKill(false);
+                tweenerCoin = txtCoin.transform.DOShakeScale(0.5f, 0.7f).SetAutoKill(false);
             }
             else
             {
-                if (!tweener.IsPlaying())
+                if (!tweenerCoin.IsPlaying())
                 {
-                    tweener.Restart();
+                    tweenerCoin.Restart();
                 }
             }
         }
@@ -138,17 +138,17 @@ namespace IXRALIX
 
         private void __TxtShouYiShake()
         {
-            if (tweener_1 == null)
+            if (tweenerShouYi == null)
             {
                 // Same reuse pattern as the coin shake, with its own tweener so both can shake
                 // independently.
-                tweener_1 = txtShouYi.transform.DOShakeScale(0.5f, 0.7f).SetAutoKill(false);
+                tweenerShouYi = txtShouYi.transform.DOShakeScale(0.5f, 0.7f).SetAutoKill(false);
             }
             else
             {
-                if (!tweener_1.IsPlaying())
+                if (!tweenerShouYi.IsPlaying())
                 {
-                    tweener_1.Restart();
+                    tweenerShouYi.Restart();
                 }
             }
         }

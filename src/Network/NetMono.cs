@@ -112,8 +112,7 @@ namespace Network
             Dictionary<string, string> headers = new Dictionary<string, string>();
             headers["Content-Type"] = "application/json";
             //基本数据格式
-            JsonData itemData;
-            itemData = LoginInfo();
+            JsonData itemData = LoginInfo();
             byte[] postBytes = System.Text.Encoding.UTF8.GetBytes(itemData.ToJson());
             IXRALIX.LogMag.Log("JSON数据：" + postBytes);
             WWW www = new WWW(url, postBytes, headers);
@@ -135,7 +134,7 @@ namespace Network
             JsonData Login = new JsonData();
             Login["source"] = "android";
             Login["game"] = "sgyxl";
-            Login["source_id"] = SystemInfo.deviceUniqueIdentifier.ToString();
+            Login["source_id"] = SystemInfo.deviceUniqueIdentifier;
             return Login;
         }
 

@@ -92,17 +92,16 @@ namespace Network
 
         private string UserMd5(string str)
         {
-            string cl = str;
-            StringBuilder pwd = new StringBuilder("");
+            StringBuilder hex = new StringBuilder("");
             MD5 md5 = MD5.Create();//实例化一个md5对像
             // 加密后是一个字节类型的数组，这里要注意编码UTF8/Unicode等的选择　
-            byte[] s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
-            for (int i = 0; i < s.Length; i++)
+            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(str));
+            for (int i = 0; i < hash.Length; i++)
             {
-                pwd.Append(s[i].ToString("X2"));
+                hex.Append(hash[i].ToString("X2"));
             }
 
-            return pwd.ToString();
+            return hex.ToString();
         }
 
         private void __WeChatLogin(string user_id,Action<WeChatStruct> callback)
@@ -133,8 +132,8 @@ namespace Network
                 _takeBonus.amount = amount;
                 _takeBonus.sign = __SignHandle(user_id, amount);
                 _takeBonus.is_open = is_open;
-                string item = JsonMapper.ToJson(_takeBonus);
-                mono.PostDataCoroutine(url, item, (Json) =>
+                string body = JsonMapper.ToJson(_takeBonus);
+                mono.PostDataCoroutine(url, body, (Json) =>
                 {
                     var _t = __WeChatTakeBonusCallBackHandle(Json);
                     callback?.Invoke(_t);

@@ -86,7 +86,7 @@ namespace LightGameSDK.Service
             };
 
             //实名注册失败
-            LGAbsRealName.GlobalRealNameFailCallback = (i, s) => { onRealNameFail?.Invoke(i, s); };
+            LGAbsRealName.GlobalRealNameFailCallback = (errorCode, errorMessage) => { onRealNameFail?.Invoke(errorCode, errorMessage); };
 
             //***************************实名注册*********************************
         }
@@ -99,7 +99,7 @@ namespace LightGameSDK.Service
             // Results are forwarded to the UnityEvents. Listeners must be attached before calling
             // this.
             _realName.CheckDeviceRealName((b, b1) => { onCheckDeviceRealNameSuccess?.Invoke(b, b1); },
-                (i, s) => { onCheckDeviceRealNameFail?.Invoke(i, s); });
+                (errorCode, errorMessage) => { onCheckDeviceRealNameFail?.Invoke(errorCode, errorMessage); });
         }
 
         /// <summary>
