@@ -84,9 +84,9 @@ public class JianPiaoKouCtrl : NotMoveBuildingBase
         else
         {
             // At scale zero the model is invisible, and it pops up to full size in 0.4 s.
-            ModelTra.GetChild(1).transform.localScale = Vector3.zero;
+            ModelTra.GetChild(1).localScale = Vector3.zero;
             ModelTra.GetChild(1).gameObject.SetActive(true);
-            ModelTra.GetChild(1).transform.DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack);
+            ModelTra.GetChild(1).DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack);
         }
         //显示检票等级UI
         txtLv.text = "Lv." + Lv;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Jobs 8-11: settings, the quit dialog, touches on the station, Panel_Building.</summary>
+    /// <summary>Settings, the quit dialog, touches on the station, Panel_Building.</summary>
     public class ControlsTests
     {
         const string Set = "Canvas/Normal/Panel_Set(Clone)/panel/imgBg/";

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 4 (issue 5): passengers walk the station and pay at each step.</summary>
+    /// <summary>Passengers walk the station and pay at each step.</summary>
     public class FlowTests
     {
         static T At<T>(string path) { return GameObject.Find(path).GetComponent<T>(); }

@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    /// <summary>Job 15: math and formats, money, JSON save, paths, singletons, small behaviours, SDK.</summary>
+    /// <summary>Math and formats, money, JSON save, paths, singletons, small behaviours, SDK.</summary>
     public class LogicTests
     {
         static ToolsManager TM { get { return ToolsManager.Instance; } }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Job 12: MainManager's level control and tick registries, ToolsManager's tools.</summary>
+	/// <summary>MainManager's level control and tick registries, ToolsManager's tools.</summary>
 	public class ManagerTests
 	{
 		static MainManager MM { get { return MainManager.Instance; } }

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 13 and 14: pictures (saved render textures, house pictures, net images) and asset bundles.</summary>
+	/// <summary>Pictures (saved render textures, house pictures, net images) and asset bundles.</summary>
 	public class PictureTests
 	{
 		static ToolsManager Tools { get { return ToolsManager.Instance; } }

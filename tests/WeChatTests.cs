@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Job 16: the WeChat client (WeChatSingleton through NetMono) against the game-server stand-in.</summary>
+	/// <summary>The WeChat client (WeChatSingleton through NetMono) against the game-server stand-in.</summary>
 	public class WeChatTests : IDisposable
 	{
 		readonly WeChatServer m_server = new WeChatServer();

@@ -65,9 +65,9 @@ namespace IXRALIX
             {
                 // The model starts at zero scale and is then tweened up to full size, so every
                 // upgrade past level 0 plays a pop-in.
-                ModelTra.GetChild(1).transform.localScale = Vector3.zero;
+                ModelTra.GetChild(1).localScale = Vector3.zero;
                 ModelTra.GetChild(1).gameObject.SetActive(true);
-                ModelTra.GetChild(1).transform.DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack);
+                ModelTra.GetChild(1).DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack);
             }
             txtLv.text = "Lv." + Lv;
             ToolsManager.Instance.ShowEffectPool("CreateTX", transform.position, Vector3.zero, 3);

@@ -68,9 +68,9 @@ namespace IXRALIX
             railwayCtrl.UpdateModeData(Lv);
             // Model child 1 is reset to zero scale and tweened up, so the upgraded station pops
             // in.
-            model.transform.GetChild(1).transform.localScale = Vector3.zero;
+            model.transform.GetChild(1).localScale = Vector3.zero;
             model.transform.GetChild(1).gameObject.SetActive(true);
-            model.transform.GetChild(1).transform.DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack);
+            model.transform.GetChild(1).DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack);
         }
 
         public override void OnMouseUpAsButton()

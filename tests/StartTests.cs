@@ -10,9 +10,9 @@ using BD = IXRALIX.BinDataReader;
 
 namespace Tests;
 
-/// <summary>Jobs 1, 2, 3, 5, 6 and 7 of PLAN.md as a user runs them: typed commands to the start,
-/// the screen it prints (`show`) and GameData.json.</summary>
-public class StartJobsTests
+/// <summary>The game as a user runs it: typed commands to the start, the screen it prints (`show`)
+/// and GameData.json.</summary>
+public class StartTests
 {
     const string UB = "UseBuildings/", Main = "Canvas/Normal/Panel_Game(Clone)/panel/", Coin = Main + "imgTopBg/imgCoin/txtCoin";
     static string P(string name) => "Canvas/Normal/Panel_" + name + "(Clone)/panel/";
@@ -60,7 +60,7 @@ public class StartJobsTests
     static string[] Open(string[] row) => new[] { C(Main + "btns/" + row[0]), row[2] == "" ? "" : C(P(row[1]) + row[2]) };
 
     [Fact]
-    public void Job1_Loading_RisesTo100ThenGameScene_ShiLingOpensAndCloses()
+    public void Loading_RisesTo100ThenGameScene_ShiLingOpensAndCloses()
     {
         var cmds = new List<string> { C("Canvas/PanelLoad/btnShiLing"), S("Canvas/PanelLoad/panel_ShiLing"),
             C("Canvas/PanelLoad/panel_ShiLing/btnCloseShiLing"), S("Canvas/PanelLoad") };
@@ -77,7 +77,7 @@ public class StartJobsTests
     }
 
     [Fact]
-    public void Job2_Start_WritesTheDefaultSave_ReadsItBack_SdkInitFailureOpensTheNetworkDialog()
+    public void Start_WritesTheDefaultSave_ReadsItBack_SdkInitFailureOpensTheNetworkDialog()
     {
         // First start: the save is written with the defaults, the SDK answers and no dialog opens.
         string save = Play.NewSave();
@@ -111,7 +111,7 @@ public class StartJobsTests
     }
 
     [Fact]
-    public void Job3_NewPlayer_BusHoldsTwoPassengersWithItsHint_BuildingsIgnoreTapsUntilTheBusIsTapped()
+    public void NewPlayer_BusHoldsTwoPassengersWithItsHint_BuildingsIgnoreTapsUntilTheBusIsTapped()
     {
         // First start: the bus waits with its hint; taps on a gate and a staff post do nothing; the tap
         // on the bus saves the stage (before any fare is paid and saved), opens the main panel and
@@ -139,7 +139,7 @@ public class StartJobsTests
     }
 
     [Fact]
-    public void Job5_MainPanel_ShowsCoinsAndIncome_ButtonsOpenPanelsAndTurnTheCamera()
+    public void MainPanel_ShowsCoinsAndIncome_ButtonsOpenPanelsAndTurnTheCamera()
     {
         int[] jp = { 2, 1, 0, 0 }, aj = { 1, 0, 0, 0 }, rocket = { 1, 1, 0, 0 };
         long income = BD.GetRailwayConfigData("3").CoinMin;
@@ -171,7 +171,7 @@ public class StartJobsTests
     }
 
     [Fact]
-    public void Job6_StationPanels_UnlockAndUpgrade_CoinsSpentAndSaved_ModelsUpdated_PanelsClose()
+    public void StationPanels_UnlockAndUpgrade_CoinsSpentAndSaved_ModelsUpdated_PanelsClose()
     {
         long start = 500000, spent = BD.GetAnJianConfigData("2_0").UpPrice + BD.GetAnJianConfigData("1_1").UpPrice
             + BD.GetRailwayConfigData("0").UpPrice + BD.GetRailwayConfigData("1").UpPrice
@@ -200,7 +200,7 @@ public class StartJobsTests
     }
 
     [Fact]
-    public void Job6_ShortOfCoins_EveryUpgradeButtonShowsTheTip_NothingSpentOrRaised()
+    public void ShortOfCoins_EveryUpgradeButtonShowsTheTip_NothingSpentOrRaised()
     {
         GameData d = Returning(100, None, One, 1, One);
         string save = SaveWith(d);
@@ -215,7 +215,7 @@ public class StartJobsTests
     }
 
     [Fact]
-    public void Job6_LevelCap_TheUpgradeTo20TurnsEveryUpgradeButtonOff()
+    public void LevelCap_TheUpgradeTo20TurnsEveryUpgradeButtonOff()
     {
         string save = SaveWith(Returning(618683329, new[] { 19, 0, 0, 0 }, new[] { 19, 0, 0, 0 }, 19, new[] { 19, 0, 0, 0 }, 19));
         List<string> cmds = new List<string> { "wait 8" }, parts = new List<string>();
@@ -231,7 +231,7 @@ public class StartJobsTests
     }
 
     [Fact]
-    public void Job7_StaffPanel_TwoTabs_UnlockAndUpgradeStaff_PostTapsOpenTheirTab()
+    public void StaffPanel_TwoTabs_UnlockAndUpgradeStaff_PostTapsOpenTheirTab()
     {
         long start = 500000;
         long spent = BD.GetWorkerJianPiaoConfigData("1_0").UpPrice + BD.GetWorkerJianPiaoConfigData("1_1").UpPrice + BD.GetWorkerAnJianConfigData("2_0").UpPrice;
